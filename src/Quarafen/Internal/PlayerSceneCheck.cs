@@ -1,0 +1,51 @@
+using UnityEngine;
+using UnityEditor;
+using UnityEditor.SceneManagement;
+
+namespace Quarafen.Internal
+{
+    public static class PlayerSceneCheck
+    {
+        const string dontShowAgainKey = "dontShowAgain";
+        const string warningShownKey = "warningShown";
+
+        public static bool DontShowAgain()
+        {
+            return PlayerPrefs.HasKey(dontShowAgainKey);
+        }
+
+        /// <summary>
+        /// Warns at most once. It returns early when "dontShowAgain" exists at all, whatever its
+        /// value, or when "warningShown" is 1. ResetWarning sets "warningShown" to 0 so the warning
+        /// can show again.
+        /// </summary>
+        public static void CheckPlayerScene()
+        {
+            if (DontShowAgain()) {
+                return;
+            }
+
+            if (PlayerPrefs.HasKey(warningShownKey) && PlayerPrefs.GetInt(warningShownKey) == 1) {
+                return;
+            }
+
+            if (!CheckBuildSettings("QuarafenPlayer")) {
+                ShowWarning();
+            }
+        }
+
+        public static void ResetWarning()
+        {
+            PlayerPrefs.SetInt(warningShownKey, 0);
+        }
+
+        static void ShowWarning()
+        {
+        }
+
+        static bool CheckBuildSettings(string targetScene)
+        {
+			return false;
+        }
+    }
+}

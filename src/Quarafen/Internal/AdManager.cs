@@ -12,6 +12,7 @@ namespace Quarafen.Internal {
     public class AdManager : MasterSingleton<AdManager> {
 		public string apiKey;
 		public string appId;
+		public string configBaseUrl = CONFIG_BASE_URL;
         public const string PLUGIN_VERSION_NUMBER = "1.0.0";
         public const string CONFIG_BASE_URL = "http://config.adservice.example";
         public bool sandboxMode = true;
@@ -123,7 +124,7 @@ namespace Quarafen.Internal {
             QuarafenLogger.LogInternalInfo("AdManager: " + _currentState.ToString());
 			switch (targetState) {
 				case AdManagerState.AcquiringConfigurationData:
-					RemoteConnectionManager.SubmitConfigurationDataRequest(CONFIG_BASE_URL, apiKey, appId);
+					RemoteConnectionManager.SubmitConfigurationDataRequest(configBaseUrl, apiKey, appId);
 					break;
 				case AdManagerState.Validated: 
 					// Placement validations queued while configuration was pending are resolved

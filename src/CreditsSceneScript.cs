@@ -18,6 +18,8 @@ public class CreditsSceneScript : MonoBehaviour {
     {
         if(tween.enabled == false && loadNext == false)
         {
+            loadNext = true;
+            GameObject.Find("GameManager").GetComponent<NextSceneLoad>().End();
         }
 	}
 }

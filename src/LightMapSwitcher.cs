@@ -109,7 +109,7 @@ public class LightMapSwitcher : MonoBehaviour {
 			
 			// Important: Assign new reflection file names from the current reflections name
 			NewReflections[i] = Resources.Load
-				(lightmapPath + "/" + CurrentReflections[i].name) as Texture;
+				(lightmapPath + lightmaps[setToThis] + "/" + CurrentReflections[i].name) as Texture;
 			
 			// Custom mode is required for customBakedTexture to be used.
 			allReflectionProbes[i].mode = UnityEngine.Rendering.ReflectionProbeMode.Custom;

@@ -24,7 +24,7 @@ public class TriggerMonoStereoPlay : MonoBehaviour {
 		stereoCam[0] = stereoCams[0].GetComponent<Camera>();
 		stereoCam[1] = stereoCams[1].GetComponent<Camera>();
 
-		data = GameObject.Find("GameManager").GetComponent<DataManager>();
+		data = GameObject.Find("DataManager").GetComponent<DataManager>();
 	}
 
 	void Start()

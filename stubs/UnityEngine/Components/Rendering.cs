@@ -297,15 +297,18 @@ namespace UnityEngine
 
     public static class Resources
     {
-        // A file under Host.ResourcesRoot with that path and any extension loads as a blank texture named after it.
+        static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+
+        // A file under Host.ResourcesRoot with that path and any extension loads once, as a blank texture named after it.
         public static Object Load(string path)
         {
-            string full = Path.Combine(Host.ResourcesRoot, path.Replace("//", "/"));
+            string full = Path.Combine(Host.ResourcesRoot, path);
+            if (loaded.TryGetValue(full, out Object asset)) return asset;
             string dir = Path.GetDirectoryName(full), file = Path.GetFileName(full);
             if (!Directory.Exists(dir)) return null;
             foreach (string f in Directory.GetFiles(dir))
             {
-                if (Path.GetFileNameWithoutExtension(f) == file || Path.GetFileName(f) == file) return new Texture2D(1, 1) { name = file };
+                if (Path.GetFileNameWithoutExtension(f) == file || Path.GetFileName(f) == file) return loaded[full] = new Texture2D(1, 1) { name = file };
             }
             return null;
         }

@@ -1,0 +1,116 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The two stories, the lightmap sets, the effects and two helpers, played through the example's scenes.
+public class StoryTests
+{
+    static TimeManager.StorySegment Seg
+    {
+        get { return TimeManager.main.storySeg; }
+    }
+
+    [Fact]
+    public void HouseStoryRunsFromIntroToCredits()
+    {
+        var p = Game.Start("main2");
+        p.Play("wait 3", "look TVManager", "wait 6");
+        Assert.Equal(TimeManager.StorySegment.TV, Seg);
+        Assert.Null(GameObject.Find("Lights"));
+        p.Play("look Doll", "wait 6");
+        Assert.Equal(TimeManager.StorySegment.Birds, Seg);
+        p.Play("wait 24");
+        Assert.Equal(TimeManager.StorySegment.Ghost, Seg);
+        Assert.NotEqual(0, GameObject.Find("BirdsManager").transform.Find("Birds").eulerAngles.y);
+        p.Play("look GhostManager", "wait 21");
+        Assert.Equal(TimeManager.StorySegment.End, Seg);
+        p.Play("look EndManager", "wait 8", "look EndDoll", "wait 2", "look ScaryDoll", "wait 1");
+        Assert.Equal(Color.black, Camera.main.GetComponent<GUITexture>().color);
+        p.Play("wait 7");
+        Assert.Equal("Credits", Game.Scene);
+    }
+
+    [Fact]
+    public void WoodsStoryMarksTheSaveFilePlayedAndLoadsTheTitleCard()
+    {
+        var p = Game.Start("BlairWitchWoods");
+        p.Play("wait 8", "look WalkieTalkieManager", "wait 12", "look HandprintsManager/Door", "wait 10", "look SilhouetteManager",
+            "wait 2", "look BlairSymbolsManager", "wait 12", "look BigStickmanManager", "wait 5");
+        var segs = Host.Log.Where(l => l.StartsWith("New Segment: ")).Select(l => l.Substring(13));
+        Assert.Equal(new[] { "HelpMe", "Handprints", "BlairSymbols", "BlairSymbols", "BigStickman", "End" }, segs);
+        Assert.Equal("BlairWitchTitleCard", Game.Scene);
+        Assert.Contains("\"playedOnce\":true", File.ReadAllText(Path.Combine(Game.Data, "Sisters_Velvivio.ow")));
+    }
+
+    [Fact]
+    public void NumberKeysSwitchTheLightmapSet()
+    {
+        var p = Game.Start("main2");
+        p.Play("wait 1", "key Alpha3");
+        var set = LightmapSettings.lightmaps[0];
+        Assert.Same(Resources.Load("Lightmaps/Ghost/Lightmap-0_comp_light"), set.lightmapColor);
+        Assert.Same(Resources.Load("Lightmaps/Ghost/Lightmap-0_comp_dir"), set.lightmapDir);
+        p.Play("key Alpha0");
+        Assert.Same(Resources.Load("Lightmaps/Intro/Lightmap-0_comp_light"), LightmapSettings.lightmaps[0].lightmapColor);
+    }
+
+    [Fact]
+    public void TvBlackoutSwapsTheProbeCubemapToItsSet()
+    {
+        var p = Game.Start("main2");
+        var probe = Object.FindObjectOfType<ReflectionProbe>();
+        p.Play("wait 3", "look TVManager", "wait 4");
+        Assert.Equal(UnityEngine.Rendering.ReflectionProbeMode.Custom, probe.mode);
+        Assert.NotNull(probe.customBakedTexture);
+        Assert.Same(Resources.Load("Lightmaps/TV/ReflectionProbe-0"), probe.customBakedTexture);
+    }
+
+    [Fact]
+    public void EffectsMoveLightsSoundsAndSky()
+    {
+        var p = Game.Start("main2");
+        var lamp = Game.Get<Light>("Lights/Lamp");
+        var levels = new HashSet<float>();
+        for (int i = 0; i < 30; i++)
+        {
+            p.Do("wait 0.2");
+            levels.Add(lamp.intensity);
+        }
+        Assert.True(levels.SetEquals(new[] { 0.6f, 1f }));
+        Assert.Contains(Host.Log, l => l.StartsWith("[sound] Play creak"));
+        Assert.NotEqual(Vector3.one, GameObject.Find("Candle0").transform.localScale);
+        Assert.True(Game.Get<Renderer>("TVManager/Screen").material.GetTextureOffset("_MainTex").y > 5);
+
+        p = Game.Start("BlairWitchWoods");
+        var sky = GameObject.Find("Sky Dome/Billboards").transform;
+        p.Play("wait 1");
+        var before = sky.localRotation;
+        Assert.False(Camera.main.GetComponent<GlitchEffect>().enabled);
+        p.Play("wait 5");
+        Assert.InRange(Quaternion.Angle(before, sky.localRotation), 0.1f, 0.3f);
+    }
+
+    [Fact]
+    public void NaturalSortOrdersNumbersByValue()
+    {
+        var names = new List<string> { "Lightmap-10", "Lightmap-2", "Lightmap-1" };
+        names.Sort(new NaturalSortComparer<string>());
+        Assert.Equal(new[] { "Lightmap-1", "Lightmap-2", "Lightmap-10" }, names);
+        names.Sort(new NaturalSortComparer<string>(false));
+        Assert.Equal(new[] { "Lightmap-10", "Lightmap-2", "Lightmap-1" }, names);
+    }
+
+    [Fact]
+    public void RendererIsVisibleFromTheCameraItFaces()
+    {
+        var p = Game.Start("main2");
+        var screen = Game.Get<Renderer>("TVManager/Screen");
+        p.Play("look TVManager");
+        Assert.True(screen.IsVisibleFrom(Camera.main));
+        p.Play("look EndManager");
+        Assert.False(screen.IsVisibleFrom(Camera.main));
+        Assert.False(screen.IsVisibleFrom(null));
+    }
+}

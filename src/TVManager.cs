@@ -139,6 +139,7 @@ public class TVManager : MonoBehaviour {
                 case TimeManager.StorySegment.End:
                     tvAudio[2].Stop();
                     tvAudio[0].Play();
+                    triggered = true;
                     break;
                 default:
                     break;

@@ -28,6 +28,7 @@ public class StoryTests
         Assert.Equal(TimeManager.StorySegment.End, Seg);
         p.Play("look EndManager", "wait 8", "look EndDoll", "wait 2", "look ScaryDoll", "wait 1");
         Assert.Equal(Color.black, Camera.main.GetComponent<GUITexture>().color);
+        Assert.Equal(2, Host.Log.Count(l => l == "[sound] Play tvHum on TVManager"));
         p.Play("wait 7");
         Assert.Equal("Credits", Game.Scene);
     }

@@ -125,12 +125,12 @@ public static class Build
         }
     }
 
-    // Where the game breaks for an ad: the SDK object and the interstitial placement.
-    public static void Placement()
+    // Where the game breaks for an ad: the SDK object and the interstitial placement (ids as in stubs/AdServer/ads.json).
+    public static void Placement(string id)
     {
         AdManagerObject();
         var go = Go("Interstitial Placement");
-        go.Add<InterstitialPlacement>(p => p.placementId = "title-interstitial");
+        go.Add<InterstitialPlacement>(p => p.placementId = id);
         go.Add<InterstitialPlacementControl>();
     }
 }

@@ -161,7 +161,7 @@ public class Player
             var r = c as Renderer;
             if (r != null && r.sharedMaterial != null)
             {
-                line += " color=" + r.sharedMaterial.color;
+                line += " color=" + r.sharedMaterial.color + " bounds=" + r.bounds;
             }
             Host.Print(line);
         }

@@ -28,7 +28,7 @@ public static class House
             f.fogDensity = new[] { 60f, 20f };
         });
         gm.Add<GazeSelectionManager>();
-        Placement();
+        Placement("vast-interstitial");
 
         var env = Go("EnvironmentSounds");
         env.Add<EnvironmentSoundManager>(e =>

@@ -7,7 +7,7 @@ public static class QuarafenAd
     {
         Cam();
         Manager("main2");
-        Placement();
+        Placement("vast-interstitial");
         Go("Presents", Go("UI Root (3D)"), 0, 0, 5).Add<UILabel>(l => l.text = "a word from our sponsor");
     }
 }

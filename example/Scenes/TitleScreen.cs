@@ -11,7 +11,7 @@ public static class TitleScreen
         var gm = Manager("main2");
         gm.Add<GazeSelectionManager>();
         gm.Add<NextSceneSoundFade>(f => f.fadeThese = new[] { song });
-        Placement();
+        Placement("title-interstitial");
         Go("DataManager").Add<DataManager>();
         Go("LogoLight").Add<Light>();
 

@@ -60,7 +60,6 @@ namespace Quarafen.Internal
 		{
 			if (_loadThread.IsAlive)
 			{
-				_loadThread.Abort();
 				while (_loadThread.IsAlive) { }
 			}
 			_loadThread = null;

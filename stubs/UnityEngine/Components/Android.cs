@@ -34,9 +34,10 @@ namespace UnityEngine
             Call<object>(methodName, args);
         }
 
+        // The media player's position is read every frame: left out of the log.
         public T Call<T>(string methodName, params object[] args)
         {
-            AndroidJNI.Log(className, methodName, args);
+            if (media == null || methodName != "getCurrentPosition") AndroidJNI.Log(className, methodName, args);
             return Result<T>(media != null ? media.Call(methodName, args) : null);
         }
 

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -13,15 +14,17 @@ namespace UnityEngine
         static readonly HttpClient client = new HttpClient();
         static readonly Dictionary<string, WWW> cache = new Dictionary<string, WWW>();
         readonly string url;
+        readonly int frame = Time.frameCount;
         volatile bool done;
         AssetBundle bundle;
 
         public string error { get; private set; }
         public byte[] bytes { get; private set; }
         public Dictionary<string, string> responseHeaders { get; private set; }
-        public bool isDone { get { return done; } }
-        public string text { get { return done ? Encoding.UTF8.GetString(bytes) : ""; } }
-        public override bool keepWaiting { get { return !done; } }
+        // As in the engine, the answer shows from the next frame on, never in the frame the request starts.
+        public bool isDone { get { return done && Time.frameCount > frame; } }
+        public string text { get { return isDone ? Encoding.UTF8.GetString(bytes) : ""; } }
+        public override bool keepWaiting { get { return !isDone; } }
 
         public WWW(string url) : this(url, null, null)
         {
@@ -32,6 +35,7 @@ namespace UnityEngine
             this.url = url;
             bytes = new byte[0];
             responseHeaders = new Dictionary<string, string>();
+            Interlocked.Increment(ref Host.requests);
             Task.Run(() => Send(postData, headers));
         }
 
@@ -68,6 +72,7 @@ namespace UnityEngine
                 error = e.Message;
             }
             done = true;
+            Interlocked.Decrement(ref Host.requests);
         }
 
         public AssetBundle assetBundle

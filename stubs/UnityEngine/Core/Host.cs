@@ -106,6 +106,7 @@ namespace UnityEngine
 
         public static void Step()
         {
+            if (!Paced && mark.Value != Thread.CurrentThread) mark.Value = Thread.CurrentThread;
             Time.frames++;
             Time.now += Time.deltaTime;
             Time.unscaled += Time.unscaledDeltaTime;
@@ -146,7 +147,11 @@ namespace UnityEngine
             Sweep();
             if (pending >= 0) Load(pending);
             Input.EndFrame();
-            if (!Paced) clock = null;
+            if (!Paced)
+            {
+                clock = null;
+                Settle();
+            }
             else if (clock == null) (clock, paced) = (Stopwatch.StartNew(), 0);
             else
             {
@@ -205,6 +210,38 @@ namespace UnityEngine
             if (QuitRequested) return;
             QuitRequested = true;
             Broadcast("OnApplicationQuit", null);
+            Settle();
+        }
+
+        // Unpaced, a frame ends once the web requests and the other threads' work that scripts started (a download
+        // thread, its callbacks) are done, so the network looks instant; at most 10 s, then frames go on. Quitting
+        // waits for the requests too, so the last events go out.
+        internal static int requests;
+        static int working, changes, seen;
+        static bool stalled;
+        [ThreadStatic] static bool counted;
+        static readonly AsyncLocal<Thread> mark = new AsyncLocal<Thread>(e =>
+        {
+            bool on = e.CurrentValue != null && e.CurrentValue != Thread.CurrentThread;
+            if (on == counted) return;
+            counted = on;
+            Interlocked.Add(ref working, on ? 1 : -1);
+            Interlocked.Increment(ref changes);
+        });
+
+        static void Settle()
+        {
+            for (var t = Stopwatch.StartNew(); requests > 0 || working > 0 || ThreadPool.PendingWorkItemCount > 0 || changes != seen;)
+            {
+                if (stalled || t.ElapsedMilliseconds > 10000)
+                {
+                    stalled = true;
+                    return;
+                }
+                seen = changes;
+                Thread.Sleep(1);
+            }
+            stalled = false;
         }
 
         static void Broadcast(string message, object arg)

@@ -13,7 +13,7 @@ namespace UnityEngine
         public IntPtr l;
     }
 
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         internal readonly string className;
         MediaPlayer media;
@@ -66,10 +66,6 @@ namespace UnityEngine
         public IntPtr GetRawClass()
         {
             return AndroidJNI.Handle(className);
-        }
-
-        public void Dispose()
-        {
         }
 
         // Numbers are 0, bools false, strings null; an object result is a new stand-in object.

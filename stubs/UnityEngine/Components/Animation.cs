@@ -1,6 +1,5 @@
 // Stand-in of the engine's animation classes, written from the callers and the engine's documented behaviour.
 // Nothing moves; clips only take their time.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -37,12 +36,6 @@ namespace UnityEngine
             set { Sync(); t = value; }
         }
 
-        public float normalizedTime
-        {
-            get { return length > 0 ? time / length : 0; }
-            set { time = value * length; }
-        }
-
         public bool enabled
         {
             get { Sync(); return on; }
@@ -72,7 +65,7 @@ namespace UnityEngine
         }
     }
 
-    public class Animation : Behaviour, IEnumerable
+    public class Animation : Behaviour
     {
         public AnimationClip clip;
         public bool playAutomatically = true;
@@ -125,11 +118,6 @@ namespace UnityEngine
         public void Rewind()
         {
             foreach (AnimationState s in states) s.time = 0;
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return states.GetEnumerator();
         }
 
         internal override void OnEngineEnable()

@@ -11,11 +11,6 @@ namespace UnityEngine
         {
             return new AudioClip { name = name, length = seconds };
         }
-
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-        {
-            return Create(name, (float)lengthSamples / frequency);
-        }
     }
 
     public class AudioSource : Behaviour

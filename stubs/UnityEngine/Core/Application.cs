@@ -11,7 +11,7 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
@@ -42,7 +42,7 @@ namespace UnityEngine.SceneManagement
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+    public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
     public static class Application
     {
@@ -53,7 +53,6 @@ namespace UnityEngine
         public static bool isEditor => false;
         public static string persistentDataPath => Directory.CreateDirectory(Host.PersistentDataPath).FullName;
         public static int loadedLevel => Host.active.buildIndex;
-        public static string loadedLevelName => Host.active.name;
         public static void LoadLevel(int index) => SceneManager.LoadScene(index);
         public static void LoadLevel(string name) => SceneManager.LoadScene(name);
         public static void OpenURL(string url) => Host.Print("[url] " + url);

@@ -94,7 +94,6 @@ namespace UnityEngine
                 if (!g.dead && g.transform.parent is null && !g.keep) Kill(g);
             Sweep();
             active = new Scene(scenes[i].name, i);
-            Time.levelStart = Time.now;
             Print("[scene] Loaded " + scenes[i].name);
             defer++;
             try { scenes[i].build(); }
@@ -119,7 +118,7 @@ namespace UnityEngine
                 if (mb.live && !mb.started)
                 {
                     mb.started = true;
-                    if (Message(mb, "Start") is IEnumerator e) StartRoutine(mb, e, null);
+                    if (Message(mb, "Start") is IEnumerator e) StartRoutine(mb, e);
                 }
             }
             Each("Update");
@@ -192,7 +191,7 @@ namespace UnityEngine
             SceneManager.Clear();
             pending = -1;
             active = default;
-            Time.now = Time.unscaled = Time.levelStart = 0;
+            Time.now = Time.unscaled = 0;
             Time.frames = 0;
             Time.timeScale = 1f;
             PlayerPrefs.DeleteAll();
@@ -359,7 +358,7 @@ namespace UnityEngine
             }
         }
 
-        internal static Coroutine StartRoutine(MonoBehaviour mb, IEnumerator routine, string method)
+        internal static Coroutine StartRoutine(MonoBehaviour mb, IEnumerator routine)
         {
             if (routine == null) return null;
             if (!mb || !mb.gameObject.activeInHierarchy)
@@ -367,7 +366,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + mb?.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = mb, routine = routine, method = method };
+            var co = new Coroutine { owner = mb, routine = routine };
             routines.Add(co);
             Advance(co);
             return co;
@@ -419,7 +418,7 @@ namespace UnityEngine
             }
             object y = co.routine.Current;
             co.frame = Time.frames;
-            if (y is IEnumerator n && !(y is CustomYieldInstruction)) y = StartRoutine(co.owner, n, null);
+            if (y is IEnumerator n && !(y is CustomYieldInstruction)) y = StartRoutine(co.owner, n);
             if (y is Coroutine c)
             {
                 if (c.done) y = null;
@@ -440,15 +439,13 @@ namespace UnityEngine
 
     public static class Time
     {
-        internal static double now, unscaled, levelStart;
+        internal static double now, unscaled;
         internal static int frames;
         public static float timeScale { get; set; } = 1f;
         public static float deltaTime => timeScale / 60f;
         public static float unscaledDeltaTime => 1f / 60f;
         public static float time => (float)now;
         public static float unscaledTime => (float)unscaled;
-        public static float realtimeSinceStartup => (float)unscaled;
-        public static float timeSinceLevelLoad => (float)(now - levelStart);
         public static int frameCount => frames;
     }
 }

@@ -9,14 +9,13 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow
+        Escape = 27,
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4
     }
 
-    public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
+    public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight }
 
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
+    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight }
 
     public static class SleepTimeout
     {
@@ -30,14 +29,11 @@ namespace UnityEngine
         internal static bool held, nextDown, nextUp, pressed, released;
         public static Vector3 mousePosition { get; internal set; }
         public static DeviceOrientation deviceOrientation { get; internal set; }
-        public static Vector3 acceleration => new Vector3(0f, -1f, 0f);
         public static Gyroscope gyro { get; } = new Gyroscope();
         public static Compass compass { get; } = new Compass();
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-        public static bool GetKey(KeyCode key) => down.Contains(key);
         public static bool GetMouseButtonDown(int button) => button == 0 && pressed;
         public static bool GetMouseButton(int button) => button == 0 && held;
-        public static bool GetMouseButtonUp(int button) => button == 0 && released;
 
         internal static void BeginFrame()
         {
@@ -67,17 +63,12 @@ namespace UnityEngine
         public bool enabled { get; set; }
         public float updateInterval { get; set; }
         public Quaternion attitude => Quaternion.identity;
-        public Vector3 rotationRate => Vector3.zero;
-        public Vector3 rotationRateUnbiased => Vector3.zero;
-        public Vector3 gravity => new Vector3(0f, -1f, 0f);
-        public Vector3 userAcceleration => Vector3.zero;
     }
 
     public class Compass
     {
         public bool enabled { get; set; }
         public float magneticHeading => 0f;
-        public float trueHeading => 0f;
     }
 
     public static class Screen
@@ -91,7 +82,6 @@ namespace UnityEngine
     public static class SystemInfo
     {
         public static bool supportsGyroscope => false;
-        public static string deviceModel => "PC";
         public static string deviceUniqueIdentifier { get; } =
             Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(Environment.MachineName))).ToLowerInvariant();
     }

@@ -15,18 +15,12 @@ namespace UnityEngine.VR
 
 namespace UnityEngine.XR
 {
-    public static class XRSettings
-    {
-        public static string loadedDeviceName => "";
-    }
+    public static class XRSettings { }
 }
 
 namespace UnityEditor
 {
-    public static class EditorApplication
-    {
-        public static bool isPlaying => false;
-    }
+    public static class EditorApplication { }
 }
 
 namespace UnityEditor.SceneManagement

@@ -8,7 +8,7 @@ using System.Threading;
 namespace UnityEngine
 {
     [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
+    public enum HideFlags { HideInHierarchy = 1, NotEditable = 8 }
 
     public class Object
     {
@@ -24,7 +24,6 @@ namespace UnityEngine
             set { if (this is Component c) c.gameObject.name = value; else _name = value; }
         }
 
-        public int GetInstanceID() => id;
         public override string ToString() => dead ? "null" : name + " (" + GetType().FullName + ")";
         public override bool Equals(object other) => other is Object o ? this == o : other == null && dead;
         public override int GetHashCode() => id;
@@ -41,7 +40,6 @@ namespace UnityEngine
         {
             if (obj) Host.destroys.Add((obj, Time.now + t));
         }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets = false) => Host.Kill(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -53,10 +51,6 @@ namespace UnityEngine
         }
 
         public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Clone(original, parent, worldPositionStays, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, null, false, (position, rotation));
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Clone(original, parent, false, (position, rotation));
 
         static Object Clone(Object original, Transform parent, bool worldStays, (Vector3, Quaternion)? pose)
         {
@@ -131,7 +125,6 @@ namespace UnityEngine
 
         public static Object FindObjectOfType(Type type) => Found(type).FirstOrDefault();
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-        public static Object[] FindObjectsOfType(Type type) => Found(type).ToArray();
         public static T[] FindObjectsOfType<T>() where T : Object => Found(typeof(T)).Cast<T>().ToArray();
 
         static IEnumerable<Object> Found(Type type)

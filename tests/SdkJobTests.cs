@@ -107,6 +107,18 @@ public class SdkJobTests : IDisposable
     }
 
     [Fact]
+    public void VastWithoutFillIsRetriedFiveTimesThenGivenUp()
+    {
+        var p = Start("TitleScreen");
+        Placement().placementId = "vast-nofill";
+        p.Play("wait 11");
+        Assert.Equal(6, Got("GET /vast/vast-nofill/wrapper.xml"));
+        Assert.Equal(6, Got("GET /vast/vast-nofill/inline.xml"));
+        Assert.Contains("[Quarafen] Could not fill VAST request after 5 retries.", Host.Log);
+        Assert.Null(Placement().loadedAdUnit);
+    }
+
+    [Fact]
     public void LeavingTheTitleScreenBreaksForTheAdAndGoesOnToTheHouse()
     {
         var p = Start("TitleScreen");

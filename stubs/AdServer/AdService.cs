@@ -161,7 +161,7 @@ namespace AdServer
             Reply(c, 200, "application/json", descriptor.ToJsonString());
         }
 
-        // GET /vast/{id}/wrapper.xml (points to inline.xml) and /vast/{id}/inline.xml.
+        // GET /vast/{id}/wrapper.xml (points to inline.xml) and /vast/{id}/inline.xml (empty when the placement has no media).
         void Vast(HttpListenerContext c, string[] parts)
         {
             Placement p = parts.Length == 3 ? data.placements.FirstOrDefault(x => x.vast && x.id == parts[1]) : null;
@@ -170,6 +170,11 @@ namespace AdServer
                 return;
             }
             bool wrapper = parts[2] == "wrapper.xml";
+            if (!wrapper && p.media == null) {
+                // A VAST placement without media has no fill: an empty VAST answer.
+                Reply(c, 200, "application/xml", "<VAST version=\"3.0\"/>");
+                return;
+            }
             string track = BaseUrl + "/vast-event/" + p.id + "/" + (wrapper ? "wrapper" : "inline") + "/";
             string linear = (wrapper ? "" : "<Duration>00:00:10</Duration>")
                 + "<TrackingEvents>" + string.Concat(VastEvents.Select(e => "<Tracking event=\"" + e + "\">" + track + e + "</Tracking>")) + "</TrackingEvents>"

@@ -79,11 +79,11 @@ namespace UnityEngine
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
-            if (!Send(methodName, value, false) && options == SendMessageOptions.RequireReceiver)
+            if (!Send(methodName, value) && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
-        bool Send(string methodName, object value, bool children)
+        bool Send(string methodName, object value)
         {
             bool got = false;
             if (!activeInHierarchy) return false;
@@ -94,8 +94,6 @@ namespace UnityEngine
                 got = true;
                 Host.Call(mb, m, value);
             }
-            if (children)
-                foreach (var ch in transform.children.ToArray()) got |= ch.gameObject.Send(methodName, value, true);
             return got;
         }
 

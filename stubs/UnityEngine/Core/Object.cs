@@ -50,9 +50,9 @@ namespace UnityEngine
             else go.SetKeep(true);
         }
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false, null);
+        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original);
 
-        static Object Clone(Object original, Transform parent, bool worldStays, (Vector3, Quaternion)? pose)
+        static Object Clone(Object original)
         {
             if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
             var src = original as GameObject ?? (original as Component)?.gameObject;
@@ -69,18 +69,8 @@ namespace UnityEngine
             {
                 var root = CloneTree(src, map);
                 root.name = src.name + "(Clone)";
-                Transform t = root.transform, st = src.transform;
-                if (pose == null && (parent is null || worldStays))
-                {
-                    t.lp = st.position;
-                    t.lr = st.rotation;
-                }
-                if (!(parent is null)) t.SetParent(parent, pose == null && worldStays);
-                if (pose != null)
-                {
-                    t.position = pose.Value.Item1;
-                    t.rotation = pose.Value.Item2;
-                }
+                root.transform.lp = src.transform.position;
+                root.transform.lr = src.transform.rotation;
                 foreach (var kv in map)
                     if (kv.Key is Component c && !(c is Transform)) CopyFields(c, (Component)kv.Value, map);
             }

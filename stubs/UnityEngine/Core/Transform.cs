@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { Self = 1 }
-
     public class Transform : Component, IEnumerable
     {
         internal Vector3 lp, ls = Vector3.one;
@@ -85,13 +83,7 @@ namespace UnityEngine
             return t;
         }
 
-        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self) => Turn(Quaternion.Euler(eulers), relativeTo);
-
-        void Turn(Quaternion q, Space relativeTo)
-        {
-            if (relativeTo == Space.Self) lr = lr * q;
-            else rotation = q * rotation;
-        }
+        public void Rotate(Vector3 eulers) => lr = lr * Quaternion.Euler(eulers);
 
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {

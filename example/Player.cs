@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 // One player action a line, as SCENES.md lists them; the example reads them from standard input, the tests call Do.
 public class Player
 {
-    static readonly string[] Shown = { "enabled", "color", "alpha", "fillAmount", "text", "intensity", "isPlaying", "volume" };
+    static readonly string[] Shown = { "enabled", "color", "alpha", "fillAmount", "text", "intensity", "isPlaying", "volume", "rect" };
 
     public void Do(string line)
     {
@@ -161,7 +161,7 @@ public class Player
             var r = c as Renderer;
             if (r != null && r.sharedMaterial != null)
             {
-                line += " color=" + r.sharedMaterial.color + " bounds=" + r.bounds;
+                line += " color=" + r.sharedMaterial.color + " offset=" + r.sharedMaterial.mainTextureOffset + " bounds=" + r.bounds;
             }
             Host.Print(line);
         }

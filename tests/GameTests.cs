@@ -1,3 +1,4 @@
+using System.Linq;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -166,9 +167,12 @@ public class GameTests
     public void CameraAndDeviceFollowThePlayer()
     {
         var p = Game.Start("TitleScreen");
-        p.Play("wait 0.1", "orient LandscapeLeft", "wait 0.1");
+        p.Play("wait 0.1");
+        // The corners, 2 m left, right, up and down at 5 m, as the 60-degree main camera sees them on a 16:9 screen.
+        var r = Game.Get<Camera>("ViewportCamera").rect;
+        Assert.Equal(new[] { 0.305f, 0.154f, 0.39f, 0.693f }, new[] { r.x, r.y, r.width, r.height }.Select(v => (float)System.Math.Round(v, 3)));
+        p.Play("orient LandscapeLeft", "wait 0.1");
         Assert.True(Quaternion.Angle(Quaternion.Euler(180, 180, 0), GameObject.Find("UI Root (3D)").transform.rotation) < 0.1f);
-        Assert.NotEqual(new Rect(0, 0, 1, 1), Game.Get<Camera>("ViewportCamera").rect);
         p.Play("key Escape");
         Assert.True(Host.QuitRequested);
         p = Game.Start("main2");

@@ -107,6 +107,21 @@ public class SdkJobTests : IDisposable
     }
 
     [Fact]
+    public void AFailedDownloadLeavesTheNextOneToCompleteOnce()
+    {
+        var p = Start("TitleScreen");
+        Placement().placementId = "lost-media";
+        p.Play("wait 17.5", "look UI Root (3D)/UIMenu/Start", "wait 4.3");
+        Assert.Contains("[Quarafen] An error occurred while attempting to download an interstitial", Host.Log);
+        // The house's VAST placement loads its video through the same loader.
+        Assert.Equal("main2", Game.Scene);
+        p.Play("wait 0.2");
+        Assert.True(Game.Get<InterstitialPlacementControl>("Interstitial Placement").VideoIsReady);
+        Assert.Equal(1, Got("GET /media/vast.mp4"));
+        Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception"));
+    }
+
+    [Fact]
     public void VastWithoutFillIsRetriedFiveTimesThenGivenUp()
     {
         var p = Start("TitleScreen");

@@ -34,7 +34,6 @@ namespace AdServer
         readonly HttpListener listener = new HttpListener();
         readonly Data data;
 
-        public int Port { get; }
         public string BaseUrl { get; }
         public ConcurrentQueue<string> Log { get; } = new ConcurrentQueue<string>();
 
@@ -47,7 +46,6 @@ namespace AdServer
                 port = ((IPEndPoint)probe.LocalEndpoint).Port;
                 probe.Stop();
             }
-            Port = port;
             BaseUrl = "http://127.0.0.1:" + port;
             listener.Prefixes.Add(BaseUrl + "/");
             listener.Start();

@@ -98,6 +98,8 @@ namespace Quarafen.Internal
 
 		void HandleFileDownloadComplete(object sender, DownloadDataCompletedEventArgs args)
 		{
+			_client.DownloadProgressChanged -= HandleProgressChanged;
+			_client.DownloadDataCompleted -= HandleFileDownloadComplete;
             if (args.Error == null && !args.Cancelled && args.Result != null)
             {
                 QuarafenLogger.LogInternalInfo("HandleFileComplete() : " + args.Result.Length + " bytes loaded");
@@ -119,8 +121,6 @@ namespace Quarafen.Internal
 				localFileLocation = FileManager.WriteAdToFile(_assetMd5, bytes, _errorCallback);
 			}
 
-			_client.DownloadProgressChanged -= HandleProgressChanged;
-			_client.DownloadDataCompleted -= HandleFileDownloadComplete;
 			_completeCallback(localFileLocation);
 		}
 

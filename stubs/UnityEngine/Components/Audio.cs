@@ -16,7 +16,8 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1;
+        float level = 1;
+        public float volume { get { return level; } set { level = Mathf.Clamp01(value); } }
         public bool loop;
         public bool playOnAwake = true;
         bool playing, awoke;

@@ -18,12 +18,6 @@ namespace UnityEngine
             set { mats = new[] { value }; own = false; }
         }
 
-        public Material[] sharedMaterials
-        {
-            get { return (Material[])mats.Clone(); }
-            set { mats = (Material[])value.Clone(); own = false; }
-        }
-
         // The first read gives the renderer its own copies of its materials.
         public Material material
         {
@@ -33,13 +27,11 @@ namespace UnityEngine
                 if (mats.Length == 0) mats = new[] { new Material(Shader.Find("Standard")) };
                 return mats[0];
             }
-            set { sharedMaterial = value; own = true; }
         }
 
         public Material[] materials
         {
             get { Own(); return (Material[])mats.Clone(); }
-            set { sharedMaterials = value; own = true; }
         }
 
         void Own()
@@ -298,9 +290,11 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 
-        // A file under Host.ResourcesRoot with that path and any extension loads once, as a blank texture named after it.
+        // A file under Host.ResourcesRoot with that path and any extension loads once, as a blank texture named after it;
+        // each load is written to the log.
         public static Object Load(string path)
         {
+            Host.Print("[resource] " + path);
             string full = Path.Combine(Host.ResourcesRoot, path);
             if (loaded.TryGetValue(full, out Object asset)) return asset;
             string dir = Path.GetDirectoryName(full), file = Path.GetFileName(full);

@@ -126,7 +126,7 @@ namespace UnityEngine
                 prefab.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = "Cube", bounds = new Bounds(Vector3.zero, Vector3.one) };
                 prefab.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
             }
-            return new AssetBundleRequest { asset = type.IsInstanceOfType(prefab) ? prefab : null, isDone = true, progress = 1 };
+            return new AssetBundleRequest { asset = type.IsInstanceOfType(prefab) ? prefab : null, isDone = true };
         }
 
         public void Unload(bool unloadAllLoadedObjects)

@@ -38,7 +38,6 @@ namespace UnityEngine
         static long paced;
 
         public static readonly List<string> Log = new List<string>();
-        public static event Action<string> LogWritten;
         public static event Action OnFrame;
         public static bool Echo = true;
         public static bool Paced;
@@ -53,7 +52,6 @@ namespace UnityEngine
                 Log.Add(line);
                 if (Echo) Console.Out.WriteLine(line);
             }
-            LogWritten?.Invoke(line);
         }
 
         internal static void LogException(Exception e)
@@ -72,6 +70,7 @@ namespace UnityEngine
 
         public static void RegisterScene(string name, Action build) => scenes.Add((name, build));
         internal static int SceneIndex(string name) => scenes.FindIndex(s => s.name == name);
+        internal static IEnumerable<string> SceneNames() => scenes.Select(s => s.name);
 
         internal static void RequestLoad(int index, string name)
         {
@@ -193,7 +192,6 @@ namespace UnityEngine
             active = default;
             Time.now = Time.unscaled = 0;
             Time.frames = 0;
-            Time.timeScale = 1f;
             PlayerPrefs.DeleteAll();
             Input.Clear();
             lock (Log) Log.Clear();
@@ -441,7 +439,7 @@ namespace UnityEngine
     {
         internal static double now, unscaled;
         internal static int frames;
-        public static float timeScale { get; set; } = 1f;
+        public static float timeScale { get; } = 1f;
         public static float deltaTime => timeScale / 60f;
         public static float unscaledDeltaTime => 1f / 60f;
         public static float time => (float)now;

@@ -6,7 +6,7 @@ namespace UnityEngine {
 
         public Plane(Vector3 inNormal, Vector3 inPoint) { m_Normal = inNormal.normalized; m_Distance = -Vector3.Dot(m_Normal, inPoint); }
 
-        public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
+        public Vector3 normal { get { return m_Normal; } }
 
         public float GetDistanceToPoint(Vector3 point) => Vector3.Dot(m_Normal, point) + m_Distance;
 

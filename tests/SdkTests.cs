@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text.Json;
 using Quarafen.Internal;
 using Quarafen.Internal.Ads;
+using UnityEngine;
 using Xunit;
 
 public class SdkTests
@@ -66,5 +67,34 @@ public class SdkTests
         var session = Json(new BeginSessionEvent(2f));
         Assert.Equal("eventType,timeMeasured", Keys(session));
         Assert.Equal("BeginSession", session.GetProperty("eventType").GetString());
+    }
+
+    // The SDK's public check that the ad player scene is in the build: it warns at most once until reset, never when told not to.
+    [Fact]
+    public void PlayerSceneCheckWarnsOnceWhenThePlayerSceneIsNotInTheBuild()
+    {
+        Func<int> warnings = () => Host.Log.Count(l => l.Contains("QuarafenPlayer scene is not in the build settings"));
+        var p = Game.Start("QuarafenDemo");
+        PlayerSceneCheck.CheckPlayerScene();
+        p.Play("wait 0.1");
+        Assert.Equal(0, warnings());
+
+        Host.Reset();
+        Host.Echo = false;
+        Host.RegisterScene("QuarafenDemo", QuarafenDemo.Build);
+        Host.LoadFirst(null);
+        PlayerSceneCheck.CheckPlayerScene();
+        PlayerSceneCheck.CheckPlayerScene();
+        p.Play("wait 0.1");
+        Assert.Equal(1, warnings());
+        PlayerSceneCheck.ResetWarning();
+        PlayerSceneCheck.CheckPlayerScene();
+        p.Play("wait 0.1");
+        Assert.Equal(2, warnings());
+        PlayerSceneCheck.ResetWarning();
+        PlayerPrefs.SetInt("dontShowAgain", 0);
+        PlayerSceneCheck.CheckPlayerScene();
+        p.Play("wait 0.1");
+        Assert.Equal(2, warnings());
     }
 }

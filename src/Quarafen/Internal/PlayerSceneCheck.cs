@@ -41,11 +41,13 @@ namespace Quarafen.Internal
 
         static void ShowWarning()
         {
+            QuarafenLogger.LogExternalWarning("The QuarafenPlayer scene is not in the build settings. Add it to the scenes in the build so that interstitial ads can play.");
+            PlayerPrefs.SetInt(warningShownKey, 1);
         }
 
         static bool CheckBuildSettings(string targetScene)
         {
-			return false;
+			return System.Array.Exists(EditorBuildSettings.scenes, s => s.enabled && s.path.EndsWith("/" + targetScene + ".unity"));
         }
     }
 }

@@ -1,5 +1,7 @@
 // Stand-in of the engine, written from the callers and the engine's documented behaviour.
-// A desktop player: no headset is loaded, and the editor's namespaces hold one type each so their usings compile.
+// A desktop player: no headset is loaded; the editor's namespaces hold the build's scene list and one type so their usings compile.
+using System.Linq;
+
 namespace UnityEngine.VR
 {
     public static class VRSettings
@@ -20,7 +22,18 @@ namespace UnityEngine.XR
 
 namespace UnityEditor
 {
-    public static class EditorApplication { }
+    // The build's scene list: the scenes the host registered, in build order, each enabled.
+    public class EditorBuildSettingsScene
+    {
+        public string path;
+        public bool enabled = true;
+    }
+
+    public static class EditorBuildSettings
+    {
+        public static EditorBuildSettingsScene[] scenes =>
+            UnityEngine.Host.SceneNames().Select(n => new EditorBuildSettingsScene { path = "Assets/Scenes/" + n + ".unity" }).ToArray();
+    }
 }
 
 namespace UnityEditor.SceneManagement

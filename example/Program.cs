@@ -17,6 +17,7 @@ public static class Program
                 case "--fast": Host.Paced = false; break;
                 case "--data": Host.PersistentDataPath = Directory.CreateDirectory(args[++i]).FullName; break;
                 case "--ads": Build.AdsUrl = args[++i]; break;
+                case "--platform": Host.Platform = Enum.Parse<RuntimePlatform>(args[++i]); break;
             }
         }
         RegisterScenes();

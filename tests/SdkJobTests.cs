@@ -72,6 +72,8 @@ public class SdkJobTests : IDisposable
         Assert.Equal(AdType.Video360, unit.info.adType);
         Assert.Equal(file, unit.fileLocation);
         Assert.Equal(24, new FileInfo(file).Length);
+        // The same ad written again is the same cache file.
+        Assert.Equal(file, FileManager.WriteAdToFile(QuarafenUtils.GetMd5Hash(ads.BaseUrl + "/media/title.mp4"), new byte[24], e => Assert.Fail(e)));
         // The placement's next unit is queued at once and finds the video in the cache.
         Assert.Equal(2, Got("POST /ads [\"title-interstitial\"]"));
         Assert.Equal(1, Got("GET /media/title.mp4"));
@@ -112,12 +114,36 @@ public class SdkJobTests : IDisposable
         var p = Start("TitleScreen");
         Placement().placementId = "lost-media";
         p.Play("wait 17.5", "look UI Root (3D)/UIMenu/Start", "wait 4.3");
-        Assert.Contains("[Quarafen] An error occurred while attempting to download an interstitial", Host.Log);
+        Assert.Contains("[QuarafenDev] An error occurred while attempting to download an interstitial", Host.Log);
         // The house's VAST placement loads its video through the same loader.
         Assert.Equal("main2", Game.Scene);
         p.Play("wait 0.2");
         Assert.True(Game.Get<InterstitialPlacementControl>("Interstitial Placement").VideoIsReady);
         Assert.Equal(1, Got("GET /media/vast.mp4"));
+        Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception"));
+        // Each load, downloaded or found in the cache, completes one unit: not the one that failed.
+        Assert.Equal(Host.Log.Count(l => l.Contains("bytes loaded") || l.Contains("already exists in cache")), Host.Log.Count(l => l.Contains("Video load complete")));
+        // An empty download is an error, and no ad is ready.
+        p = Start("TitleScreen");
+        Placement().placementId = "empty-media";
+        p.Play("wait 0.2");
+        Assert.False(Game.Get<InterstitialPlacementControl>("Interstitial Placement").VideoIsReady);
+        Assert.Contains("[QuarafenDev] File downloaded with no data", Host.Log);
+    }
+
+    [Fact]
+    public void RequestsThatFindNoServerAreReportedAndFreeThePlacement()
+    {
+        var p = Start("TitleScreen");
+        Placement().placementId = "vast-nofill";
+        p.Play("wait 1");
+        ads.Dispose();
+        // The VAST retry fails and frees the placement for a new unit, whose request fails too.
+        p.Play("wait 2");
+        AdManager.TryEnqueueInterstitialAdUnit("vast-nofill");
+        p.Play("wait 0.1");
+        Assert.Contains(Host.Log, l => l.StartsWith("[QuarafenDev] Error request vast data - (500)"));
+        Assert.Contains(Host.Log, l => l.StartsWith("[Quarafen] Placement validation failed - (500)"));
         Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception"));
     }
 
@@ -154,6 +180,7 @@ public class SdkJobTests : IDisposable
     public void GazingAtTheCallToActionForOneAndAHalfSecondsSendsItsNotification()
     {
         var p = Start("Quarafen_Ad");
+        Host.Platform = RuntimePlatform.Android;
         p.Play("wait 2.5", "look CtaButton", "wait 1");
         var fill = Game.Get<CtaButton>("CtaButton").fillRenderer.material;
         Assert.InRange(fill.mainTextureOffset.x, 0.3f, 0.36f);
@@ -169,6 +196,10 @@ public class SdkJobTests : IDisposable
             && l.EndsWith(", \"Stand-in ad vast-interstitial\", \"Tap to visit sponsored content\", \"https://example.com/vast\", \"com.unity3d.player.UnityPlayerNativeActivity\")"));
         p.Play("wait 10");
         Assert.Equal("main2", Game.Scene);
+        // A desktop player has no notifications: the call to action says so.
+        Start("Quarafen_Ad").Play("wait 2.5", "look CtaButton", "wait 1.6");
+        Assert.Contains("[Quarafen] Current platform doesn't support local notifications", Host.Log);
+        Assert.DoesNotContain(Host.Log, l => l.Contains("NotificationHelper"));
     }
 
     [Fact]

@@ -188,7 +188,7 @@ namespace AdServer
             Reply(c, 200, "application/xml", "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<VAST version=\"3.0\"><Ad id=\"" + p.id + "\">" + ad + "</Ad></VAST>\n");
         }
 
-        // GET /media/{name}: a blank video for .mp4 names, placeholder bytes for the 3D object's bundle.
+        // GET /media/{name}: a blank video for .mp4 names, placeholder bytes for the 3D object's bundle, nothing for empty.*.
         void Media(HttpListenerContext c, string[] parts)
         {
             Placement p = parts.Length == 2 ? data.placements.FirstOrDefault(x => x.media == parts[1]) : null;
@@ -197,7 +197,8 @@ namespace AdServer
                 return;
             }
             bool video = p.media.EndsWith(".mp4");
-            Reply(c, 200, video ? "video/mp4" : "application/octet-stream", video ? BlankVideo : Encoding.UTF8.GetBytes("placeholder bundle " + p.media));
+            byte[] body = p.media.StartsWith("empty.") ? new byte[0] : video ? BlankVideo : Encoding.UTF8.GetBytes("placeholder bundle " + p.media);
+            Reply(c, 200, video ? "video/mp4" : "application/octet-stream", body);
         }
 
         App FindApp(string apiKey, string appId)

@@ -14,7 +14,7 @@ namespace Quarafen.Internal {
 		public string appId;
 		public string configBaseUrl = CONFIG_BASE_URL;
         public const string PLUGIN_VERSION_NUMBER = "1.0.0";
-        public const string CONFIG_BASE_URL = "http://config.adservice.example";
+        public const string CONFIG_BASE_URL = "https://config.adservice.example";
         public bool sandboxMode = true;
 
         /// <summary>
@@ -100,8 +100,8 @@ namespace Quarafen.Internal {
             else {
                 QuarafenLogger.LogExternalError(
                     string.Format("Unexpectd ad type [{0}] for video", adUnit.info.adType));
-                // Returns without loading any scene, so the game stays in the current scene and
-                // the unit is already detached from the placement.
+                // The unit is already detached from the placement; the game goes on to returningScene.
+                SceneManager.LoadScene(returningScene);
                 return;
             }
             // The player scene reads this to know what to play and where to return afterwards.

@@ -20,6 +20,9 @@ namespace Quarafen.Internal
             AndroidJavaClass helperClass = new AndroidJavaClass("io.quarafen.notificationhelper.NotificationHelper");
             
             helperClass.CallStatic("SendNotification", activity, UNIQUE_NOTIFICATION_ID++, title, message, url, unityClassName);
+            helperClass.Dispose();
+            activity.Dispose();
+            unityPlayer.Dispose();
         }
         #endregion
     }

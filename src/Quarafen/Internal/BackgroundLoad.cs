@@ -121,7 +121,8 @@ namespace Quarafen.Internal
 				localFileLocation = FileManager.WriteAdToFile(_assetMd5, bytes, _errorCallback);
 			}
 
-			_completeCallback(localFileLocation);
+			if (localFileLocation != null)
+				_completeCallback(localFileLocation);
 		}
 
 		public bool MyRemoteCertificateValidationCallback(System.Object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)

@@ -21,9 +21,8 @@ namespace Quarafen.Internal {
                     fs.Write(bytes, 0, bytes.Length);
                 }
                 FileInfo newFile = new FileInfo(filePath);
-                // Add throws on a repeated md5; that ArgumentException is caught below and
-                // reported as a failure even though the file was already written.
-                adIdsToFiles.Add(md5, newFile);
+                // A repeated md5 replaces the entry for the file just written.
+                adIdsToFiles[md5] = newFile;
                 return newFile.FullName;
             }
             catch (Exception e) {

@@ -73,6 +73,9 @@ namespace Quarafen.Internal
 		public void HandleLoadError (string error)
 		{
 			QuarafenLogger.LogInternalError(error);
+			Singleton<VideoLoadManager>.Instance.OnVideoLoadProgress -= HandleLoadProgress;
+			Singleton<VideoLoadManager>.Instance.OnVideoLoadComplete -= HandleLoadComplete;
+			Singleton<VideoLoadManager>.Instance.OnVideoLoadError -= HandleLoadError;
 			SetState(AdUnitState.Error);
 		}
 			

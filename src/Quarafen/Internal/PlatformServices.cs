@@ -10,8 +10,8 @@ namespace Quarafen.Internal
         static INotification notificationService = null;
         public static void Initialize()
         {
-            // Always installs the Android service, whatever the platform.
-            notificationService = new AndroidNotification();
+            // Only Android has a notification service; elsewhere sending reports the platform unsupported.
+            notificationService = Application.platform == RuntimePlatform.Android ? new AndroidNotification() : null;
         }
 
         public static void SendNotification(string title, string message, string url)

@@ -52,7 +52,7 @@ namespace Quarafen.Internal {
 		}
 
 		public static void LogInternalError(string message) {
-			message = STANDARD_PREFIX + message;
+			message = DEVELOPER_PREFIX + message;
 			#if UNITY_EDITOR
 			UnityEngine.Debug.LogError(message);
 			#endif

@@ -170,6 +170,7 @@ namespace Quarafen.Internal
         public void TerminateAllConnections()
         {
             StopAllCoroutines();
+            loadFromCacheCoroutine = null;
         }
 
         #endregion
@@ -244,6 +245,7 @@ namespace Quarafen.Internal
                 else if (bundleLoader.error != null) {
                     QuarafenLogger.LogInternalWarning("Error while downloading: " + bundleLoader.error);
                     loadFromCacheCoroutine = null;
+                    callback(null);
                     yield break;
                 }
             }
@@ -346,12 +348,18 @@ namespace Quarafen.Internal
 
             public bool IsInvalidPlacement(out string placementId)
             {
-                var json = JSON.Parse(text);
+                placementId = null;
+                JSONNode json;
+                try {
+                    json = JSON.Parse(text);
+                }
+                catch (Exception) {
+                    // An empty or non-JSON body, such as a network error or an HTML error page.
+                    return false;
+                }
 
                 var message = json["message"];
 
-                // Throws when text is not JSON; IsAppPaused is checked first, which keeps the
-                // plain-text "app not live" body away from this parser.
                 if (message == "invalid placement id") {
                     placementId = json["id"];
                     return true;
@@ -395,6 +403,8 @@ namespace Quarafen.Internal
 
                 if (retryCount < 5) {
                     origin.adUnitInfo.vastAdData.retryCount++;
+                    // The retry follows the chain again from the first URL.
+                    origin.adUnitInfo.vastAdData.wrappers.Clear();
                     // Logs the count from before the increment, so the first retry logs as attempt
                     // 0.
                     QuarafenLogger.LogInternalInfo(string.Format("Retrying VAST request, Attempt {0}", retryCount));
@@ -455,10 +465,9 @@ namespace Quarafen.Internal
         static void ProcessConfigurationData(RemoteResponseData response, RemoteOriginData origin) {
             QuarafenLogger.LogInternalInfo("Configuration loaded: " + response.text);
 
-            var json = JSON.Parse(response.text);
-
             try {
-                
+                var json = JSON.Parse(response.text);
+
                 // bool.Parse throws when "active" is missing or not true/false. The catch below
                 // then treats that as a fatal configuration error.
                 if (!bool.Parse(json["active"])) {
@@ -618,6 +627,7 @@ namespace Quarafen.Internal
         static void HandleVastRequestError(RemoteResponseData response, RemoteOriginData origin)
         {
             QuarafenLogger.LogInternalError("Error request vast data - " + response.ToString());
+            AdManager.HandleAdUnitFailure(origin.adUnitInfo.placementId);
         }
         #endregion
 

@@ -13,7 +13,7 @@ namespace UnityEngine
         public IntPtr l;
     }
 
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         internal readonly string className;
         MediaPlayer media;
@@ -56,6 +56,11 @@ namespace UnityEngine
         {
             Host.Print("[java] " + className + "." + fieldName);
             return Result<T>(null);
+        }
+
+        // Frees the Java reference: nothing to free here.
+        public void Dispose()
+        {
         }
 
         public IntPtr GetRawObject()

@@ -48,8 +48,9 @@ namespace UnityEngine
     {
         public delegate void AdvertisingIdentifierCallback(string advertisingId, bool trackingEnabled, string errorMsg);
 
-        public static RuntimePlatform platform =>
+        internal static readonly RuntimePlatform desktop =
             OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
+        public static RuntimePlatform platform => Host.Platform;
         public static bool isEditor => false;
         public static string persistentDataPath => Directory.CreateDirectory(Host.PersistentDataPath).FullName;
         public static int loadedLevel => Host.active.buildIndex;

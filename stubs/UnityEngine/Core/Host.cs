@@ -44,6 +44,8 @@ namespace UnityEngine
         public static bool QuitRequested { get; private set; }
         public static string ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
         public static string PersistentDataPath = Path.Combine(Path.GetTempPath(), "engine-standin", "persistent");
+        // The device the player runs on: a desktop player unless the host says otherwise.
+        public static RuntimePlatform Platform = Application.desktop;
 
         public static void Print(string line)
         {
@@ -198,6 +200,7 @@ namespace UnityEngine
             lock (thrown) thrown.Clear();
             Paced = false;
             QuitRequested = false;
+            Platform = Application.desktop;
         }
 
         public static void Pause(bool paused) => Broadcast("OnApplicationPause", paused);

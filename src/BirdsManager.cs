@@ -97,7 +97,7 @@ public class BirdsManager : MonoBehaviour {
 			ADR2Cue = true;
 		}
 		
-		if(ADR2Cue==true && birdsSounds[4].clip.length>20f)
+		if(ADR2Cue==true && birdsSounds[4].isPlaying==false)
 		{
 			candles[2].SetActive (false);
 			birds.SetActive(false);

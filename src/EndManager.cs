@@ -17,6 +17,7 @@ public class EndManager : MonoBehaviour
 	bool giggle2;
 
 	float sectionTimer;
+	Coroutine fadeOut4;
 	
 	// Update is called once per frame
 	void Update ()
@@ -39,7 +40,7 @@ public class EndManager : MonoBehaviour
 					StartCoroutine(FadeOut(1f, ambientSounds[1]));
 					StartCoroutine(FadeOut(1f, ambientSounds[2]));
 					StartCoroutine(FadeOut(1f, ambientSounds[3]));
-					StartCoroutine(FadeOut(1f, ambientSounds[4]));
+					fadeOut4 = StartCoroutine(FadeOut(1f, ambientSounds[4]));
 					endSounds[0].Play();
 					doll.SetActive(true);
 					disappearDoll.SetActive(false);
@@ -55,6 +56,8 @@ public class EndManager : MonoBehaviour
 				// Narrower gaze radii (0.5, then 0.3) make the player look squarely at the doll
 				// before each scare.
 				if (doll == TimeManager.main.LookCheckDiffRadius(0.5f)) {
+					// Its fade-out from the picture look may still run; it would stop the restart.
+					StopCoroutine(fadeOut4);
 					ambientSounds[4].volume = 1;
 					ambientSounds[4].Play();
 					endSounds[3].Play();

@@ -54,6 +54,9 @@ public class GazeSelectionManager : MonoBehaviour
         
     	if (Physics.Raycast(ray, out hitInfo, RAYCAST_DISTANCE,HITMASK)) {
     		GameObject temp = hitInfo.collider.gameObject;
+            if (lastSeenObj != null && lastSeenObj != temp) {
+                lastSeenObj.SendMessage("NotSeen", SendMessageOptions.DontRequireReceiver);
+            }
             lastSeenObj = temp;
     		temp.SendMessage("Seen", SendMessageOptions.DontRequireReceiver);
     		return temp;

@@ -31,9 +31,8 @@ public class GhostManager : MonoBehaviour
 		if (TimeManager.main.storySeg == TimeManager.StorySegment.Ghost) {
 			sectionTimer += Time.deltaTime;
 			if (ghost1Section) {
-				// Runs every frame until the ghost is seen, restarting the fade coroutines each
-				// time.
-				if (!ghost.activeSelf && !seen) {
+				// ghostLoop.activeSelf serves as the one-shot flag, so the fades start once.
+				if (!ghostLoop.activeSelf && !seen) {
 					ghostLoop.SetActive(true);
 					StartCoroutine(FadeOut(0.25f, ambientSounds[1]));
 					StartCoroutine(FadeOut(5f, ambientSounds[2]));
@@ -55,6 +54,8 @@ public class GhostManager : MonoBehaviour
 					ghost.SetActive(false);
 					ghostSounds[0].Stop();
 					
+					// The slow fade of ambientSounds[1] may still run; it would stop the restart.
+					StopAllCoroutines();
 					ambientSounds[3].Play();
 					ambientSounds[1].volume = 1;
 					ambientSounds[2].volume = 1;

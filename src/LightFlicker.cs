@@ -15,9 +15,11 @@ public class LightFlicker : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-        // Schedules a new call every frame, each 0.6–1 s later by default, so many are pending at
-        // once.
-        Invoke("Flicker", Random.Range(minFlickerSpeed, maxFlickerSpeed));
+        // Schedules the next call once the last has run, each 0.6–1 s later by default.
+        if (!IsInvoking("Flicker"))
+        {
+            Invoke("Flicker", Random.Range(minFlickerSpeed, maxFlickerSpeed));
+        }
 	}
 
     void Flicker()

@@ -165,6 +165,7 @@ public class NextSceneLoad : MonoBehaviour
 		SetToBlack();
 		yield return new WaitForSeconds(1);
 		duration = 4.0f;
+		timer = duration;
 		state = FadeState.FadeOut;
 		yield return new WaitForSeconds(duration);
 		duration = 2.0f;

@@ -87,6 +87,9 @@ public class GameTests
         Assert.Equal(Color.red, Game.Get<UILabel>(Menu + "Start").color);
         p.Play("look UI Root (3D)/Panel/Sisters", "wait 0.1");
         Assert.Equal(0, Game.Get<UITexture>(Menu + "Start/Fill").fillAmount);
+        // The gaze moving straight to the other button resets this one too.
+        p.Play("look " + Menu + "Start", "wait 1", "look " + Menu + "BlairWitch", "wait 0.1");
+        Assert.Equal(0, Game.Get<UITexture>(Menu + "Start/Fill").fillAmount);
         p.Play("look " + Menu + "Start", "wait 2.1");
         Assert.InRange(Game.Get<AudioSource>("Song").volume, 0.5f, 0.99f);
         p.Play("wait 2.1");

@@ -19,13 +19,22 @@ public class StoryTests
         p.Play("wait 3", "look TVManager", "wait 6");
         Assert.Equal(TimeManager.StorySegment.TV, Seg);
         Assert.Null(GameObject.Find("Lights"));
+        // The TV's blackout fades from black over 4 s.
+        Assert.InRange(Camera.main.GetComponent<GUITexture>().color.a, 0.3f, 0.5f);
         p.Play("look Doll", "wait 6");
         Assert.Equal(TimeManager.StorySegment.Birds, Seg);
         p.Play("wait 24");
+        // The second voice line, 21 s, plays to its end.
+        Assert.Equal(TimeManager.StorySegment.Birds, Seg);
+        p.Play("wait 21");
         Assert.Equal(TimeManager.StorySegment.Ghost, Seg);
         Assert.NotEqual(0, GameObject.Find("BirdsManager").transform.Find("Birds").eulerAngles.y);
-        p.Play("look GhostManager", "wait 21");
+        var rain = GameObject.Find("Ambience").GetComponents<AudioSource>()[1];
+        p.Play("look GhostManager", "wait 1");
+        Assert.InRange(rain.volume, 0.4f, 0.6f);
+        p.Play("wait 20");
         Assert.Equal(TimeManager.StorySegment.End, Seg);
+        Assert.True(rain.isPlaying);
         p.Play("look EndManager", "wait 8", "look EndDoll", "wait 2", "look ScaryDoll", "wait 1");
         Assert.Equal(Color.black, Camera.main.GetComponent<GUITexture>().color);
         Assert.Equal(2, Host.Log.Count(l => l == "[sound] Play tvHum on TVManager"));
@@ -74,12 +83,17 @@ public class StoryTests
         var p = Game.Start("main2");
         var lamp = Game.Get<Light>("Lights/Lamp");
         var levels = new HashSet<float>();
-        for (int i = 0; i < 30; i++)
+        int flips = 0;
+        for (int i = 0; i < 60; i++)
         {
-            p.Do("wait 0.2");
+            float was = lamp.intensity;
+            p.Do("wait 0.1");
             levels.Add(lamp.intensity);
+            flips += was != lamp.intensity ? 1 : 0;
         }
         Assert.True(levels.SetEquals(new[] { 0.6f, 1f }));
+        // One flicker each 0.6 to 1 s.
+        Assert.InRange(flips, 5, 10);
         Assert.Contains(Host.Log, l => l.StartsWith("[sound] Play creak"));
         Assert.NotEqual(Vector3.one, GameObject.Find("Candle0").transform.localScale);
         Assert.True(Game.Get<Renderer>("TVManager/Screen").material.GetTextureOffset("_MainTex").y > 5);

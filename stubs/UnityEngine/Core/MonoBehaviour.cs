@@ -10,12 +10,14 @@ namespace UnityEngine
         public static void print(object message) => Debug.Log(message);
 
         public Coroutine StartCoroutine(IEnumerator routine) => Host.StartRoutine(this, routine);
+        public void StopCoroutine(Coroutine routine) => Host.StopRoutines(this, co => co == routine);
         public void StopAllCoroutines() => Host.StopRoutines(this);
 
         public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, -1f);
         public void InvokeRepeating(string methodName, float time, float repeatRate) =>
             Host.timers.Add(new Host.Timer { mb = this, name = methodName, due = Time.now + time, rate = repeatRate });
         public void CancelInvoke() => Host.timers.RemoveAll(t => ReferenceEquals(t.mb, this));
+        public bool IsInvoking(string methodName) => Host.timers.Exists(t => ReferenceEquals(t.mb, this) && t.name == methodName);
     }
 
     public class YieldInstruction { }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using AdServer;
 using Quarafen.Demo;
@@ -97,6 +98,7 @@ public class SdkJobTests : IDisposable
         Assert.True(GameObject.Find("InterstitialPlayer2d(Clone)").activeInHierarchy);
         string file = Path.Combine(Game.Data, "Quarafen", QuarafenUtils.GetMd5Hash(media) + ".mp4");
         Assert.Contains("[java] java.lang.String.<init>(\"" + file + "\")", Host.Log);
+        Assert.Contains("[java] android.media.MediaPlayer.setDataSource(java.lang.Object, android.net.Uri(\"" + file + "\"))", Host.Log);
         p.Play("wait 10.5");
         foreach (var e in new[] { "impression", "creativeView", "start", "firstQuartile", "midpoint", "thirdQuartile", "complete" })
         {
@@ -104,6 +106,26 @@ public class SdkJobTests : IDisposable
             Assert.Equal(1, Got("GET /vast-event/vast-interstitial/wrapper/" + e));
         }
         Assert.Equal(0, Got("/vast-event/vast-interstitial/inline/error"));
+    }
+
+    // The SDK's player prefab, destroyed before its video starts, or playing one to its end with nobody subscribed to its events.
+    [Fact]
+    public void MoviePlayerWithoutSubscribersPlaysToTheEndAndShutsDown()
+    {
+        var p = Start("QuarafenDemo");
+        var prefab = GameObject.Find("Quarafen_AdManager").transform.Find("QuarafenPrefabs_DoNotModify/InterstitialPlayer2d").gameObject;
+        var early = UnityEngine.Object.Instantiate(prefab);
+        early.SetActive(true);
+        UnityEngine.Object.Destroy(early);
+        var player = UnityEngine.Object.Instantiate(prefab);
+        player.SetActive(true);
+        player.GetComponent<MoviePlayer>().InitializeMovie(Path.Combine(Game.Data, "ad.mp4"));
+        p.Play("wait 10.5");
+        UnityEngine.Object.Destroy(player);
+        p.Play("wait 0.1");
+        Assert.Equal(2, Host.Log.Count(l => l == "Shutting down video"));
+        Assert.Contains("[java] android.media.MediaPlayer.release()", Host.Log);
+        Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception"));
     }
 
     [Fact]
@@ -186,7 +208,14 @@ public class SdkJobTests : IDisposable
         Assert.Equal(new[] { 1, 2, 1, 2, 1, 1 }, new[] { "BeginSession", "EnterView", "Impression", "StartGaze", "LeaveView", "EndGaze" }.Select(e => seen[e]));
         Assert.Equal(1, Got("\"eventType\":\"LeaveView\",\"placementId\":\"demo-object3d\",\"adType\":\"image3d\",\"adId\":\"ad-demo-object3d\""));
         // A revolved ad is a new request: the cached model comes back, and its first gaze is a new impression.
+        // Given a child mesh four times its size and a skinned part, it is fitted to the child mesh.
+        var prefab = ((Object3dAdUnit)typeof(Object3dPlacement).GetField("loadedAdUnit", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box.GetComponent<Object3dPlacement>())).Prefab;
+        new GameObject("Skin").AddComponent<SkinnedMeshRenderer>().transform.SetParent(prefab.transform);
+        var part = new GameObject("Part");
+        part.AddComponent<MeshFilter>().sharedMesh = new Mesh { bounds = new Bounds(Vector3.zero, Vector3.one * 4) };
+        part.AddComponent<MeshRenderer>().transform.SetParent(prefab.transform);
         p.Play("send Object3d Placement RevolveAd", "wait 0.5");
+        Assert.Equal(0.5f, GameObject.Find("Object3d Placement/" + prefab.name + "(Clone)").transform.lossyScale.x, 3);
         Assert.Equal(2, Events().Count(e => e == "Impression"));
         Assert.Equal(2, Got("POST /ads [\"demo-object3d\"]"));
         Assert.Equal(1, Got("GET /media/cube.bundle"));

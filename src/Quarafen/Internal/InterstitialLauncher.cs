@@ -17,7 +17,7 @@ public class InterstitialLauncher : MonoBehaviour
 
     private void InitializeVideo()
     {
-        if (Singleton<AdManager>.Instance == null)
+        if (Singleton<AdManager>.Instance == null || Singleton<AdManager>.Instance.currentPlayOperationInfo == null)
         {
             QuarafenLogger.LogExternalWarning("No video specified to play. Please make sure that the scene 'QuarafenPlayer' wasn't loaded directly or as the initial scene.");
             return;
@@ -60,6 +60,8 @@ public class InterstitialLauncher : MonoBehaviour
             {
                 RemoteConnectionManager.SubmitVastEvent(new VastErrorEvent(playOperationInfo.adUnit.info.vastAdData));
             }
+            SceneManager.LoadScene(playOperationInfo.returningScene);
+            return;
         }
 
         MoviePlayer.OnVideoCompleted += HandleVideoCompleted;

@@ -7,7 +7,7 @@ namespace Quarafen.Internal
     {
         /// <summary>
         /// Sets a MediaPlayer's data source. It tries the plain path on older platforms, a Uri with
-        /// a context otherwise, and a file descriptor if those steps throw.
+        /// a context otherwise, and a file descriptor if those steps throw; it throws if that fails too.
         /// </summary>
         public static void SetMediaSource(AndroidJavaObject context, AndroidJavaObject mediaPlayer, string mediaPath){
             AndroidJavaObject filePath = new AndroidJavaObject("java.lang.String", mediaPath);
@@ -45,12 +45,13 @@ namespace Quarafen.Internal
                 }
             } catch (System.Exception e) {
                 Debug.Log("[JavaHelper] Error 2: " + e);
-                // Reached only when the version lookup or the Uri method throws; failures here are
-                // only logged.
+                // Reached only when the version lookup or the Uri method throws; a failure here
+                // goes on to the caller.
                 try {
                     setMediaPlayerDataSourceUsingFileDescriptor(mediaPlayer, filePath);
                 } catch (System.Exception e2) {
                     Debug.Log("[JavaHelper] Error 3: " + e2);
+                    throw;
                 }
             }
 
@@ -63,9 +64,8 @@ namespace Quarafen.Internal
         
         static void setMediaPlayerDataSourcePostHoneyComb(AndroidJavaObject context, AndroidJavaObject mediaPlayer, AndroidJavaObject filePath){
             AndroidJavaClass uriClass   = new AndroidJavaClass("android.net.Uri");
-            // The whole path is Uri-encoded, including slashes, before parsing.
-            AndroidJavaObject encoded   = uriClass.CallStatic<AndroidJavaObject>("encode", filePath);
-            AndroidJavaObject uriPath   = uriClass.CallStatic<AndroidJavaObject>("parse", encoded);
+            // A file path or a URL is already a Uri string: it is parsed as it is.
+            AndroidJavaObject uriPath   = uriClass.CallStatic<AndroidJavaObject>("parse", filePath);
             
             mediaPlayer.Call("reset");
             mediaPlayer.Call("setDataSource", context, uriPath);
@@ -77,11 +77,13 @@ namespace Quarafen.Internal
             AndroidJavaObject fd            = inputStream.Call<AndroidJavaObject>("getFD");
             
             mediaPlayer.Call("reset");
-            // The descriptor has been handed to the player before the stream is closed. If
-            // setDataSource throws, close is skipped.
-            mediaPlayer.Call("setDataSource", fd);
-            
-            inputStream.Call("close");
+            // The descriptor has been handed to the player before the stream is closed, which
+            // happens also when setDataSource throws.
+            try {
+                mediaPlayer.Call("setDataSource", fd);
+            } finally {
+                inputStream.Call("close");
+            }
         }
         
         static AndroidJavaObject getMediaPathFromContentUri(AndroidJavaObject context, AndroidJavaObject contentUri){
@@ -89,7 +91,7 @@ namespace Quarafen.Internal
             AndroidJavaClass stringClass            = new AndroidJavaClass("java.lang.String");
             // Builds a one-element String[] projection through reflection for the query.
             AndroidJavaObject projection            = arrayClass.CallStatic<AndroidJavaObject>("newInstance", stringClass, 1);
-            AndroidJavaClass videoMediaStoreClass   = new AndroidJavaClass("android.provider.MediaStore.Video.Media");
+            AndroidJavaClass videoMediaStoreClass   = new AndroidJavaClass("android.provider.MediaStore$Video$Media");
             
             AndroidJavaObject DATA                  = videoMediaStoreClass.GetStatic<AndroidJavaObject>("DATA");
             
@@ -99,12 +101,16 @@ namespace Quarafen.Internal
             AndroidJavaObject cursor    = content.Call<AndroidJavaObject>("query", contentUri, projection, null, null, null);
             
             // The result of moveToFirst is not checked, so an empty cursor makes getString throw,
-            // which the caller catches.
+            // which the caller catches; the cursor is closed either way.
             cursor.Call("moveToFirst");
             
-            AndroidJavaObject dataColumnIndex       = cursor.Call<AndroidJavaObject>("getColumnIndexOrThrow", DATA);
-            AndroidJavaObject path                  = cursor.Call<AndroidJavaObject>("getString", dataColumnIndex);
-            cursor.Call("close");
+            int dataColumnIndex                     = cursor.Call<int>("getColumnIndexOrThrow", DATA);
+            AndroidJavaObject path                  = null;
+            try {
+                path                                = cursor.Call<AndroidJavaObject>("getString", dataColumnIndex);
+            } finally {
+                cursor.Call("close");
+            }
             
             return path;
         }

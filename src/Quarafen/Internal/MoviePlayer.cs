@@ -29,13 +29,17 @@ namespace Quarafen.Internal
 
         public class CompletionCallback : AndroidJavaProxy
         {
-            public CompletionCallback() : base("android.media.MediaPlayer$OnCompletionListener")
+            MoviePlayer player;
+
+            public CompletionCallback(MoviePlayer player) : base("android.media.MediaPlayer$OnCompletionListener")
             {
+                this.player = player;
             }
 
+            // Called on a Java thread: Update raises OnVideoCompleted on the main thread.
             private void onCompletion(AndroidJavaObject mp)
             {
-                OnVideoCompleted();
+                player.videoCompleted = true;
             }
         }
 
@@ -70,6 +74,7 @@ namespace Quarafen.Internal
         bool firstQuarter = false;
         bool secondQuarter = false;
         bool thirdQuarter = false;
+        volatile bool videoCompleted = false;
         public bool videoPaused = false;
         bool videoPausedBeforeAppPause = false;
         float elapsedFadeTime = 0;
@@ -157,18 +162,28 @@ namespace Quarafen.Internal
 
                     if(position > .25f*duration && !firstQuarter)
                     {
-                        OnFirstQuarterCompleted();
+                        if (OnFirstQuarterCompleted != null)
+                            OnFirstQuarterCompleted();
                         firstQuarter = true;
                     }
                     else if (position > .5f*duration && !secondQuarter)
                     {
-                        OnSecondQuarterCompleted();
+                        if (OnSecondQuarterCompleted != null)
+                            OnSecondQuarterCompleted();
                         secondQuarter = true;
                     }
                     else if (position > .75f*duration && !thirdQuarter)
                     {
-                        OnThirdQuarterCompleted();
+                        if (OnThirdQuarterCompleted != null)
+                            OnThirdQuarterCompleted();
                         thirdQuarter = true;
+                    }
+
+                    if (videoCompleted)
+                    {
+                        videoCompleted = false;
+                        if (OnVideoCompleted != null)
+                            OnVideoCompleted();
                     }
                 }
             }
@@ -230,9 +245,19 @@ namespace Quarafen.Internal
             Debug.Log("Shutting down video");
             // When the object gets destroyed, make sure to clean up the native plugin references (MediaPlayer object, and SurfaceTexture object)
             IssuePluginEvent(MediaSurfaceEventType.Shutdown);
-            mediaPlayer.Call("stop");
-            mediaPlayer.Call("release");
-            mediaPlayer = null;
+            if (mediaPlayer != null)
+            {
+                try
+                {
+                    mediaPlayer.Call("stop");
+                }
+                catch (System.Exception e)
+                {
+                    Debug.Log("Failed to stop mediaPlayer with message " + e.Message);
+                }
+                mediaPlayer.Call("release");
+                mediaPlayer = null;
+            }
         }  
 
         AndroidJavaObject StartVideoPlayerOnTextureId(int texWidth, int texHeight, string mediaPath)
@@ -259,7 +284,7 @@ namespace Quarafen.Internal
                 playerObject.Call("prepare");
                 playerObject.Call("setLooping", false);
                 playerObject.Call("start");
-                playerObject.Call("setOnCompletionListener", new CompletionCallback());
+                playerObject.Call("setOnCompletionListener", new CompletionCallback(this));
                 duration = playerObject.Call<int>("getDuration");
             }
             catch (System.Exception e)

@@ -75,22 +75,24 @@ namespace Quarafen.Internal
         
             activeAdUnitModel = (GameObject)GameObject.Instantiate(adUnit.Prefab);
             
-            var renderers = activeAdUnitModel.GetComponentsInChildren<Renderer>();
+            // The copy is inactive until the end, as the cached prefab is, so its children count as
+            // inactive and are included explicitly.
+            var renderers = activeAdUnitModel.GetComponentsInChildren<Renderer>(true);
             
             // Starts from a zero-size box at the origin, so the combined bounds always include the
             // origin. Mesh bounds are local to each mesh, so child transforms are not applied.
             Bounds bounds = new Bounds();
-            // Every Renderer is cast to MeshRenderer, and each is expected to have a MeshFilter.
-            foreach (MeshRenderer mr in renderers) {
+            // Only the mesh renderers are measured, and each is expected to have a MeshFilter.
+            foreach (MeshRenderer mr in activeAdUnitModel.GetComponentsInChildren<MeshRenderer>(true)) {
                 var mf = mr.gameObject.GetComponent<MeshFilter>();
                 if (mf.sharedMesh == null) {
                     QuarafenLogger.LogInternalError(string.Format("[{0}] has null sharedMesh for gameObject [{1}]", adUnit.Prefab.name, mf.gameObject.name));
                     continue;
                 }
                 
-                foreach (Material mat in mr.materials) {
-                    // Replaces every material's shader; accessing mr.materials creates
-                    // per-renderer material copies.
+                foreach (Material mat in mr.sharedMaterials) {
+                    // Replaces every material's shader on the shared materials, so no
+                    // per-renderer copies are made.
                     mat.shader = Shader.Find("Legacy Shaders/Diffuse");
                 }
                 
@@ -199,9 +201,8 @@ namespace Quarafen.Internal
             transform.localScale = transform.localScale;
             
             if (gizmoMesh != null) {
-                // The mesh gizmo uses local position, rotation and scale, while the wire cube uses
-                // world position.
-                Gizmos.DrawMesh(gizmoMesh, transform.localPosition, transform.localRotation, transform.localScale);
+                // Both gizmos are drawn at the world position; the mesh also at the world rotation.
+                Gizmos.DrawMesh(gizmoMesh, transform.position, transform.rotation, transform.localScale);
             }
             else {
                 Gizmos.DrawWireCube(transform.position, transform.localScale);

@@ -1,6 +1,8 @@
 using UnityEngine;
+#if UNITY_EDITOR
 using UnityEditor;
 using UnityEditor.SceneManagement;
+#endif
 
 namespace Quarafen.Internal
 {
@@ -47,7 +49,11 @@ namespace Quarafen.Internal
 
         static bool CheckBuildSettings(string targetScene)
         {
+#if UNITY_EDITOR
 			return System.Array.Exists(EditorBuildSettings.scenes, s => s.enabled && s.path.EndsWith("/" + targetScene + ".unity"));
+#else
+			return Application.CanStreamedLevelBeLoaded(targetScene);
+#endif
         }
     }
 }

@@ -16,12 +16,15 @@ namespace UnityEngine
     public class AndroidJavaObject
     {
         internal readonly string className;
+        // The text of a java.lang.String or an android.net.Uri.
+        internal string value;
         MediaPlayer media;
 
         public AndroidJavaObject(string className, params object[] args) : this(className)
         {
             AndroidJNI.Log(this.className, "<init>", args);
             if (this.className == "android.media.MediaPlayer") media = new MediaPlayer(this);
+            if (this.className == "java.lang.String" && args.Length == 1) value = args[0] as string;
         }
 
         internal AndroidJavaObject(string className)
@@ -46,9 +49,12 @@ namespace UnityEngine
             CallStatic<object>(methodName, args);
         }
 
+        // Uri.parse gives a Uri of the text it parses.
         public T CallStatic<T>(string methodName, params object[] args)
         {
             AndroidJNI.Log(className, methodName, args);
+            if (className == "android.net.Uri" && methodName == "parse" && args.Length == 1 && args[0] is AndroidJavaObject text)
+                return Result<T>(new AndroidJavaObject(className) { value = text.value });
             return Result<T>(null);
         }
 
@@ -145,7 +151,7 @@ namespace UnityEngine
         {
             if (a == null) return "null";
             if (a is string) return "\"" + a + "\"";
-            if (a is AndroidJavaObject o) return o.className;
+            if (a is AndroidJavaObject o) return o.value != null ? o.className + "(\"" + o.value + "\")" : o.className;
             if (a is AndroidJavaProxy p) return p.javaInterface;
             return Convert.ToString(a, CultureInfo.InvariantCulture);
         }

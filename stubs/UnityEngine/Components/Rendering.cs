@@ -29,6 +29,11 @@ namespace UnityEngine
             }
         }
 
+        public Material[] sharedMaterials
+        {
+            get { return (Material[])mats.Clone(); }
+        }
+
         public Material[] materials
         {
             get { Own(); return (Material[])mats.Clone(); }
@@ -69,6 +74,10 @@ namespace UnityEngine
     }
 
     public class MeshRenderer : Renderer
+    {
+    }
+
+    public class SkinnedMeshRenderer : Renderer
     {
     }
 

@@ -55,6 +55,7 @@ namespace UnityEngine
         public static int loadedLevel => Host.active.buildIndex;
         public static void LoadLevel(int index) => SceneManager.LoadScene(index);
         public static void LoadLevel(string name) => SceneManager.LoadScene(name);
+        public static bool CanStreamedLevelBeLoaded(string levelName) => Host.SceneIndex(levelName) >= 0;
         public static void OpenURL(string url) => Host.Print("[url] " + url);
         public static void Quit() => Host.Quit();
         public static bool RequestAdvertisingIdentifierAsync(AdvertisingIdentifierCallback delegateMethod) => false;

@@ -348,13 +348,13 @@ namespace Quarafen.Internal
 
             public bool IsInvalidPlacement(out string placementId)
             {
-                placementId = null;
                 JSONNode json;
                 try {
                     json = JSON.Parse(text);
                 }
                 catch (Exception) {
                     // An empty or non-JSON body, such as a network error or an HTML error page.
+                    placementId = null;
                     return false;
                 }
 

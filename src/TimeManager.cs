@@ -20,7 +20,7 @@ public class TimeManager : MonoBehaviour {
 	/// <summary>
 	/// 256 = 1 &lt;&lt; 8, matching LAYER_INTERACTABLE.
 	/// </summary>
-	const int HITMASK = 256;
+	const int HITMASK = 1 << LAYER_INTERACTABLE;
 
 	const float SPHERECAST_RADIUS = 1.75f;
 	const float SPHERECAST_DISTANCE = 10f;

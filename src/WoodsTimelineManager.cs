@@ -16,7 +16,7 @@ public class WoodsTimelineManager : MonoBehaviour {
 	/// Layer mask with only bit 8 set (1 &lt;&lt; 8 = 256), so look checks hit only
 	/// LAYER_INTERACTABLE objects.
 	/// </summary>
-	const int HITMASK = 256;
+	const int HITMASK = 1 << LAYER_INTERACTABLE;
 
 	const float SPHERECAST_RADIUS = 1.75f;
 	const float SPHERECAST_DISTANCE = 20f;

@@ -66,8 +66,7 @@ public class PersistentData {
             string fileDat = File.ReadAllText(finalpath);
             // Fields absent from the JSON keep DataBlob defaults, since FromJson builds a fresh
             // instance.
-            DataBlob read = JsonUtility.FromJson<DataBlob>(fileDat);
-            _Data = read; // Full replace
+            _Data = JsonUtility.FromJson<DataBlob>(fileDat); // Full replace
         }
     }
 

@@ -144,8 +144,7 @@ public class TimeManager : MonoBehaviour {
 		Debug.DrawLine (ray.origin, ray.origin + new Vector3(ray.direction.x + SPHERECAST_RADIUS, ray.direction.y, ray.direction.z)*SPHERECAST_DISTANCE, Color.blue);
 		if (Physics.SphereCast (ray, SPHERECAST_RADIUS, out hitInfo, SPHERECAST_DISTANCE, HITMASK)) 
 		{
-			GameObject lookObj = hitInfo.collider.gameObject;
-			return lookObj;
+			return hitInfo.collider.gameObject;
 		}
 		
 		return null;
@@ -161,8 +160,7 @@ public class TimeManager : MonoBehaviour {
 		Debug.DrawLine (ray.origin, ray.origin + new Vector3(ray.direction.x + radius, ray.direction.y, ray.direction.z)*SPHERECAST_DISTANCE, Color.blue);
 		if (Physics.SphereCast (ray, radius, out hitInfo, SPHERECAST_DISTANCE, HITMASK)) 
 		{
-			GameObject lookObj = hitInfo.collider.gameObject;
-			return lookObj;
+			return hitInfo.collider.gameObject;
 		}
 		
 		return null;

@@ -171,8 +171,7 @@ public class WoodsTimelineManager : MonoBehaviour {
 		Debug.DrawLine (ray.origin, ray.origin + new Vector3(ray.direction.x + SPHERECAST_RADIUS, ray.direction.y, ray.direction.z)*SPHERECAST_DISTANCE, Color.blue);
 		if (Physics.SphereCast (ray, SPHERECAST_RADIUS, out hitInfo, SPHERECAST_DISTANCE, HITMASK)) 
 		{
-			GameObject lookObj = hitInfo.collider.gameObject;
-			return lookObj;
+			return hitInfo.collider.gameObject;
 		}
 		
 		return null;

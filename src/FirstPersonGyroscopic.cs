@@ -113,7 +113,6 @@ public class FirstPersonGyroscopic : MonoBehaviour
 			GetTouchMouseInput();
 
 		
-		Quaternion rot;
 		Vector3 euler = _camGrandparent.transform.localEulerAngles;
 		euler.y = Heading;
 		if (Application.isEditor){

@@ -76,8 +76,6 @@ public class GazeSelectionManager : MonoBehaviour
         // update
         lastSeenObjs = new List<GameObject>();
 
-        bool test;
-
         RaycastHit[] hits = Physics.SphereCastAll(player.transform.position, SPHERECAST_RADIUS, player.transform.forward, SPHERECAST_DISTANCE, HITMASK2);
         
         // These debug lines use the ray from the last LookCheck.
@@ -93,7 +91,6 @@ public class GazeSelectionManager : MonoBehaviour
         // find differences in list of seen/unseen
         for (int j = 0; j < lastSeenObjs.Count; j++)
         {
-            test = false;
             if (oldLastSeenObjs != null)
             {
                 for (int k = 0; k < oldLastSeenObjs.Count; k++)
@@ -103,7 +100,6 @@ public class GazeSelectionManager : MonoBehaviour
                         // Removing matches leaves only the objects that dropped out of view in the
                         // old list.
                         oldLastSeenObjs.RemoveAt(k);
-                        test = true;
                     }
                 }
             }

@@ -131,7 +131,7 @@ public class BirdsManager : MonoBehaviour {
 	/// </summary>
 	private IEnumerator FadeIn(float fadeTo, AudioSource fadeThis)
 	{
-		while (fadeThis.volume < (1 * 0.95f))
+		while (fadeThis.volume < 0.95f)
 		{
 			fadeThis.volume = Mathf.Lerp(fadeThis.volume, 1f,  fadeTo * Time.deltaTime );
 			yield return null;

@@ -53,13 +53,13 @@ public class GazeSelectionManager : MonoBehaviour
         Debug.DrawLine(ray.origin, ray.origin + new Vector3(ray.direction.x, ray.direction.y, ray.direction.z) * RAYCAST_DISTANCE, Color.red);
         
     	if (Physics.Raycast(ray, out hitInfo, RAYCAST_DISTANCE,HITMASK)) {
-    		GameObject temp = hitInfo.collider.gameObject;
-            if (lastSeenObj != null && lastSeenObj != temp) {
+    		GameObject hitObj = hitInfo.collider.gameObject;
+            if (lastSeenObj != null && lastSeenObj != hitObj) {
                 lastSeenObj.SendMessage("NotSeen", SendMessageOptions.DontRequireReceiver);
             }
-            lastSeenObj = temp;
-    		temp.SendMessage("Seen", SendMessageOptions.DontRequireReceiver);
-    		return temp;
+            lastSeenObj = hitObj;
+    		hitObj.SendMessage("Seen", SendMessageOptions.DontRequireReceiver);
+    		return hitObj;
     	}
     	// returns clear
         return null;

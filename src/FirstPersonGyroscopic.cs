@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 /// </summary>
 public class FirstPersonGyroscopic : MonoBehaviour 
 {
-	private static bool _gyroBool;
+	private static bool _gyroSupported;
 	private Gyroscope _gyro;
 	private Compass _compass;
 	private Quaternion _quaternionMultiplier;
@@ -41,9 +41,9 @@ public class FirstPersonGyroscopic : MonoBehaviour
 		
 		_camGrandparent.transform.parent = parentBackup;
 
-		_gyroBool = SystemInfo.supportsGyroscope;
+		_gyroSupported = SystemInfo.supportsGyroscope;
 		
-		if(_gyroBool){
+		if(_gyroSupported){
 			_prevScreenOrientation = Screen.orientation;
 			_gyro = Input.gyro;
 			_gyro.enabled = true;
@@ -64,7 +64,7 @@ public class FirstPersonGyroscopic : MonoBehaviour
 	// Use this for initialization
 	void Start () 
 	{
-		if(_gyroBool && SetZeroToNorth)
+		if(_gyroSupported && SetZeroToNorth)
 			Invoke("TurnToFaceNorth", 1);
 
 		_screenSize.x = Screen.width;
@@ -100,7 +100,7 @@ public class FirstPersonGyroscopic : MonoBehaviour
 	{
 
 		
-		if(_gyroBool){
+		if(_gyroSupported){
 			if (Application.platform == RuntimePlatform.Android ||
 			    Application.platform == RuntimePlatform.IPhonePlayer)
 			{
@@ -159,15 +159,15 @@ public class FirstPersonGyroscopic : MonoBehaviour
 				_pitchAtTouchStart = Pitch;
 			
 		}else if(Input.GetMouseButton(0)){
-			Vector3 delta = Input.mousePosition;
+			Vector3 mousePosition = Input.mousePosition;
 			// The drag is normalised to screen width, so a full-width drag turns 100 degrees. For
 			// example, 540 px on a 1080 px screen gives 50 degrees.
-			velocity.x = (delta.x-_mouseStartPoint.x)/_screenSize.x;
+			velocity.x = (mousePosition.x-_mouseStartPoint.x)/_screenSize.x;
 			Heading = _headingAtTouchStart + velocity.x*100;
 			// C# % keeps the sign, so Heading can go negative, for example -30.
 			Heading = Heading % 360;
 			if(Application.isEditor){
-				velocity.y = (delta.y-_mouseStartPoint.y)/_screenSize.y;
+				velocity.y = (mousePosition.y-_mouseStartPoint.y)/_screenSize.y;
 				Pitch = _pitchAtTouchStart + velocity.y*-100;
 				// Pitch is used only in the editor and is limited to plus or minus 60 degrees.
 				Pitch = Mathf.Clamp(Pitch % 360, -60, 60);

@@ -20,7 +20,7 @@ public class TimeManager : MonoBehaviour {
 	/// <summary>
 	/// 256 = 1 &lt;&lt; 8, matching LAYER_INTERACTABLE.
 	/// </summary>
-	const int HITMASK = 256;
+	const int HITMASK = 1 << LAYER_INTERACTABLE;
 
 	const float SPHERECAST_RADIUS = 1.75f;
 	const float SPHERECAST_DISTANCE = 10f;
@@ -144,8 +144,7 @@ public class TimeManager : MonoBehaviour {
 		Debug.DrawLine (ray.origin, ray.origin + new Vector3(ray.direction.x + SPHERECAST_RADIUS, ray.direction.y, ray.direction.z)*SPHERECAST_DISTANCE, Color.blue);
 		if (Physics.SphereCast (ray, SPHERECAST_RADIUS, out hitInfo, SPHERECAST_DISTANCE, HITMASK)) 
 		{
-			GameObject lookObj = hitInfo.collider.gameObject;
-			return lookObj;
+			return hitInfo.collider.gameObject;
 		}
 		
 		return null;
@@ -161,8 +160,7 @@ public class TimeManager : MonoBehaviour {
 		Debug.DrawLine (ray.origin, ray.origin + new Vector3(ray.direction.x + radius, ray.direction.y, ray.direction.z)*SPHERECAST_DISTANCE, Color.blue);
 		if (Physics.SphereCast (ray, radius, out hitInfo, SPHERECAST_DISTANCE, HITMASK)) 
 		{
-			GameObject lookObj = hitInfo.collider.gameObject;
-			return lookObj;
+			return hitInfo.collider.gameObject;
 		}
 		
 		return null;

@@ -10,13 +10,13 @@ namespace Quarafen.Internal {
     public class AdManagerProtector : MonoBehaviour {
         void Awake() {
             hideFlags = HideFlags.NotEditable;
-            var pathTo = FindObjectOfType<AdManager>();
-            if (pathTo) {
-                foreach (Transform child in pathTo.gameObject.transform) {
+            var adManager = FindObjectOfType<AdManager>();
+            if (adManager) {
+                foreach (Transform child in adManager.gameObject.transform) {
                     child.gameObject.hideFlags = HideFlags.HideInHierarchy;
                 }
-                pathTo.gameObject.SetActive(false);
-                pathTo.gameObject.SetActive(true);
+                adManager.gameObject.SetActive(false);
+                adManager.gameObject.SetActive(true);
             }
         }
     }

@@ -51,13 +51,13 @@ namespace Quarafen.Internal {
     }
 
     /// <summary>
-    /// The field is named timeInView but holds the gaze duration passed in from the tracker.
+    /// timeInGaze holds the gaze duration passed in from the tracker.
     /// </summary>
     public class LeaveGazeEvent : AnalyticsEvent {
-        public float timeInView = -1.0f;
+        public float timeInGaze = -1.0f;
         
-        public LeaveGazeEvent(AdUnitInfo data, float timeInView) : base(data) {
-            this.timeInView = timeInView;
+        public LeaveGazeEvent(AdUnitInfo data, float timeInGaze) : base(data) {
+            this.timeInGaze = timeInGaze;
         }
         
         protected override string EventName {
@@ -67,7 +67,7 @@ namespace Quarafen.Internal {
         protected override JSONNode CreateJsonNode() {
             JSONNode node = base.CreateJsonNode();
             
-            node[JSON_TIME_MEASURED_KEY] = timeInView.ToString();
+            node[JSON_TIME_MEASURED_KEY] = timeInGaze.ToString();
             
             return node;
         }

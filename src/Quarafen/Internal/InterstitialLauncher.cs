@@ -41,13 +41,13 @@ public class InterstitialLauncher : MonoBehaviour
             ctaButton.transform.RotateAround(Vector3.zero, Vector3.up, rotation * Mathf.Rad2Deg);
         }
 
-        var aNewContainer = Object.Instantiate(playOperationInfo.playerPrefab);
+        var playerInstance = Object.Instantiate(playOperationInfo.playerPrefab);
 
-        var movieViewer = aNewContainer.GetComponentInChildren<MoviePlayer>();
+        var movieViewer = playerInstance.GetComponentInChildren<MoviePlayer>();
 
-        aNewContainer.transform.position = camera.position;
-        aNewContainer.transform.rotation = Quaternion.LookRotation(forwardVector);
-        aNewContainer.SetActive(true);
+        playerInstance.transform.position = camera.position;
+        playerInstance.transform.rotation = Quaternion.LookRotation(forwardVector);
+        playerInstance.SetActive(true);
 
         try
         {

@@ -143,13 +143,13 @@ namespace Quarafen.Internal
             {
                 // Fetch the native texture handle from the Android plugin. 
                 // This call is lighteweight on purpose so we can do it every frame to make sure the correct handle is set
-                System.IntPtr v = OVR_Media_Surface_GetNativeTexture();
+                System.IntPtr currentTexId = OVR_Media_Surface_GetNativeTexture();
 
-                if (v != nativeTexId)
+                if (currentTexId != nativeTexId)
                 {
                     // If we have a new native texture id, point the Texture2D wrapper at it
-                    nativeTexId = v;
-                    nativeTexture.UpdateExternalTexture(v);
+                    nativeTexId = currentTexId;
+                    nativeTexture.UpdateExternalTexture(currentTexId);
                 }
 
                 // Schedule Update when we're done rendering

@@ -174,7 +174,7 @@ namespace Quarafen.Internal
         /// units.
         /// </summary>
         float PixelSizeAndDiameterToDistance(float pixelSize, float diameter) {
-            float distance = (diameter * 57.29578f * Screen.height) / (pixelSize * Camera.main.fieldOfView);
+            float distance = (diameter * Mathf.Rad2Deg * Screen.height) / (pixelSize * Camera.main.fieldOfView);
             
             return distance;
         }

@@ -663,7 +663,7 @@ namespace Quarafen.Internal
             _genericHeaders["device-id"] = SystemInfo.deviceUniqueIdentifier;
             _genericHeaders["hmd"] = VRSettings.loadedDeviceName + " " + VRDevice.model;
             _genericHeaders["platform"] = Application.platform.ToString();
-            _genericHeaders["plugin-version"] = "1.0.0";
+            _genericHeaders["plugin-version"] = AdManager.PLUGIN_VERSION_NUMBER;
             _genericHeaders["sandbox"] = isSandbox ? "true" : "false";
             _genericHeaders["session-id"] = _sessionId;
 

@@ -93,7 +93,7 @@ namespace Quarafen.Internal
 		{
 			bytesReceived = args.BytesReceived;
 			totalBytesToReceive = args.TotalBytesToReceive;
-			loadProgress = (float)bytesReceived / (float)totalBytesToReceive;
+			loadProgress = (float)bytesReceived / totalBytesToReceive;
 		}
 
 		void HandleFileDownloadComplete(object sender, DownloadDataCompletedEventArgs args)

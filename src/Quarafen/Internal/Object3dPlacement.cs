@@ -73,7 +73,7 @@ namespace Quarafen.Internal
         /// </summary>
         void ActivateAdUnit(Object3dAdUnit adUnit) {
         
-            activeAdUnitModel = (GameObject)GameObject.Instantiate(adUnit.Prefab);
+            activeAdUnitModel = GameObject.Instantiate(adUnit.Prefab);
             
             // The copy is inactive until the end, as the cached prefab is, so its children count as
             // inactive and are included explicitly.

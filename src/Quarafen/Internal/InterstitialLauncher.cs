@@ -29,9 +29,7 @@ public class InterstitialLauncher : MonoBehaviour
         var camera = Camera.main.transform;
         var forwardVector = new Vector3(camera.forward.x, 0, camera.forward.z);
 
-        var ctaUrl = playOperationInfo.adUnit.ctaUrl;
-
-        if (!string.IsNullOrEmpty(ctaUrl))
+        if (!string.IsNullOrEmpty(playOperationInfo.adUnit.ctaUrl))
         {
             ctaButton.AdUnit = playOperationInfo.adUnit;
             reticle.SetActive(true);

@@ -136,8 +136,7 @@ namespace Quarafen.Internal
             if (!wasLastVisible) { return false; }
             
             // check distance estimate
-            var cameraPosition = Camera.main.transform.position;
-            float distance = Vector3.Distance(transform.position, cameraPosition);
+            float distance = Vector3.Distance(transform.position, Camera.main.transform.position);
             if (distance > maxDistance) { return false; }
             
             // check dot product
@@ -174,9 +173,7 @@ namespace Quarafen.Internal
         /// units.
         /// </summary>
         float PixelSizeAndDiameterToDistance(float pixelSize, float diameter) {
-            float distance = (diameter * Mathf.Rad2Deg * Screen.height) / (pixelSize * Camera.main.fieldOfView);
-            
-            return distance;
+            return (diameter * Mathf.Rad2Deg * Screen.height) / (pixelSize * Camera.main.fieldOfView);
         }
     }
 }

@@ -156,8 +156,7 @@ namespace Quarafen.Internal
         /// </summary>
         public static void SubmitVastEvent(IVastEvent vastEvent)
         {
-            List<string> trackingUrls = vastEvent.trackingUrls;
-            foreach (string url in trackingUrls) {
+            foreach (string url in vastEvent.trackingUrls) {
                 Singleton<RemoteConnectionManager>.Instance.StartCoroutine(Singleton<RemoteConnectionManager>.Instance.SendWebRequest(url, null, null, null, null, null));
             }
         }
@@ -279,8 +278,7 @@ namespace Quarafen.Internal
             byte[] postData = null;
 
             if (postJson != null) {
-                var encoding = new UTF8Encoding();
-                postData = encoding.GetBytes(postJson);
+                postData = new UTF8Encoding().GetBytes(postJson);
             }
 
             QuarafenLogger.LogInternalInfo(string.Format("Sending web request: {0}, {1}", url, postJson));
@@ -358,9 +356,7 @@ namespace Quarafen.Internal
                     return false;
                 }
 
-                var message = json["message"];
-
-                if (message == "invalid placement id") {
+                if (json["message"] == "invalid placement id") {
                     placementId = json["id"];
                     return true;
                 }
@@ -432,8 +428,7 @@ namespace Quarafen.Internal
 
                     // The ad id becomes the MD5 of the resolved media URL. Different placements
                     // that resolve to the same file therefore share one id.
-                    var newAdId = QuarafenUtils.GetMd5Hash(origin.adUnitInfo.vastAdData.sourceUrl);
-                    origin.adUnitInfo.adId = newAdId;
+                    origin.adUnitInfo.adId = QuarafenUtils.GetMd5Hash(origin.adUnitInfo.vastAdData.sourceUrl);
                     QuarafenLogger.LogInternalInfo(string.Format("Vast ad resolved to url: {0}", origin.adUnitInfo.vastAdData.sourceUrl));
                     Singleton<RemoteConnectionManager>.Instance.HandleAdUnitInfoSuccess(origin.adUnitInfo);
                 }
@@ -562,8 +557,7 @@ namespace Quarafen.Internal
                 return false;
             }
 
-            var message = placementDescriptor["message"];
-            if (!string.IsNullOrEmpty(message)) {
+            if (!string.IsNullOrEmpty(placementDescriptor["message"])) {
                 // error was already logged in response handler
                 return false;
             }

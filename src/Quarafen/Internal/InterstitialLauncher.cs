@@ -29,9 +29,7 @@ public class InterstitialLauncher : MonoBehaviour
         var camera = Camera.main.transform;
         var forwardVector = new Vector3(camera.forward.x, 0, camera.forward.z);
 
-        var ctaUrl = playOperationInfo.adUnit.ctaUrl;
-
-        if (!string.IsNullOrEmpty(ctaUrl))
+        if (!string.IsNullOrEmpty(playOperationInfo.adUnit.ctaUrl))
         {
             ctaButton.AdUnit = playOperationInfo.adUnit;
             reticle.SetActive(true);
@@ -41,13 +39,13 @@ public class InterstitialLauncher : MonoBehaviour
             ctaButton.transform.RotateAround(Vector3.zero, Vector3.up, rotation * Mathf.Rad2Deg);
         }
 
-        var aNewContainer = Object.Instantiate(playOperationInfo.playerPrefab);
+        var playerInstance = Object.Instantiate(playOperationInfo.playerPrefab);
 
-        var movieViewer = aNewContainer.GetComponentInChildren<MoviePlayer>();
+        var movieViewer = playerInstance.GetComponentInChildren<MoviePlayer>();
 
-        aNewContainer.transform.position = camera.position;
-        aNewContainer.transform.rotation = Quaternion.LookRotation(forwardVector);
-        aNewContainer.SetActive(true);
+        playerInstance.transform.position = camera.position;
+        playerInstance.transform.rotation = Quaternion.LookRotation(forwardVector);
+        playerInstance.SetActive(true);
 
         try
         {
